@@ -464,7 +464,7 @@ public class Characters_cls : MonoBehaviour
             req_Video_Btn.SetActive(true);
             req_Video_lbl.text = (ch_Items[currentSelected].REQUIRED_VIDEO_AMOUNT - ch_Items[currentSelected].watchedVideoAmount).ToString() + " LEFT";
         }
-        else if (ch_Items[currentSelected].unlock_Type == Character_Item.UNLOCKTYPE.COIN)
+        else if (ch_Items[currentSelected].unlock_Type == Character_Item.UNLOCKTYPE.COINS)
         {
             // The price label is dimmed to 0.65 alpha when the player cannot afford it, but the
             // button stays active; tapping it then goes through the shop redirect in Coin_Click.

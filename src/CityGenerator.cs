@@ -62,7 +62,7 @@ public class CityGenerator : MonoBehaviour
     {
         int requestedIndex = 0;
 
-        if (Game_Manager.instance.mode_game == Game_Manager.MODE_GAME.ENDLESS)
+        if (Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.SINGLE_PLAYER)
         {
             requestedIndex = 0;
         }
@@ -99,7 +99,7 @@ public class CityGenerator : MonoBehaviour
 
         if (!isInitial)
         {
-            if (Game_Manager.instance.mode_game == Game_Manager.MODE_GAME.ENDLESS)
+            if (Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.SINGLE_PLAYER)
             {
                 currentCityIndex = 0;
             }

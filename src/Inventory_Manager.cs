@@ -101,7 +101,7 @@ public class Inventory_Manager : MonoBehaviour
         Custom_FireBase.instance.LogLevelComplete("level_achieved", currentLevel);
         Custom_AppFlyer.instance.AF_LevelComplete("af_level_achieved", currentLevel.ToString());
 
-        if(Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.SOLO)
+        if(Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.SINGLE_PLAYER)
         {
             Custom_FireBase.instance.LogLevelComplete("level_achieved_solo", currentLevel);
             Custom_AppFlyer.instance.AF_LevelComplete("af_level_achieved_solo", currentLevel.ToString());

@@ -341,7 +341,7 @@ public class Part : MonoBehaviour
     public void Set_Lane_Type()
     {
         // Normal game mode forces single-lane layout whatever laneType says.
-        if (Path_Manager.instance.laneType == Path_Manager.LANETYPE.SINGLE || Game_Manager.instance.mode_game == RDConstants.GameMode.NORMAL)
+        if (Path_Manager.instance.laneType == Path_Manager.LANETYPE.SINGLE || Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.SINGLE_PLAYER)
         {
             for (int i = 0; i < hoverSet.Length; i++)
             {
@@ -577,7 +577,7 @@ public class Part : MonoBehaviour
     }
     public void OnDePlaced()
     {
-        if (Game_Manager.instance.mode_game == RDConstants.GameMode.NORMAL)
+        if (Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.SINGLE_PLAYER)
         {
             // Video builds keep the setup visible after deplacing.
             if (Test_Manager.instance._BUILD_TYPE != Test_Manager.BUILDTYPE.VIDEO_BUILD)

@@ -1,0 +1,42 @@
+// Prints the screen: the labels, bars and panels shown, the shop's items while it is open, the
+// native popups, the scheduled notifications and where the cars are.
+using System;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Hud
+{
+	static bool Shown(GameObject g)
+	{
+		if (!g.activeInHierarchy) return false;
+		for (Transform t = g.transform; t != null; t = t.parent)
+			if (t.gameObject.GetComponent<Canvas>() is Canvas c && !c.enabled) return false;
+		return true;
+	}
+
+	public static void Print()
+	{
+		Console.WriteLine("--- screen at " + Time.time.ToString("0.00") + "s");
+		foreach (GameObject g in Engine.All.Where(Shown))
+		{
+			if (g.CompareTag("Panel")) Console.WriteLine("panel " + g.name);
+			if (g.GetComponent<TMP_Text>() is TMP_Text l) Console.WriteLine("label " + g.name + ": " + l.text + (l.alpha < 0.05f ? " (faded)" : ""));
+			if (g.GetComponent<Image>() is Image i && i.type == Image.Type.Filled) Console.WriteLine("bar " + g.name + ": " + i.fillAmount.ToString("0.00"));
+			if (g.GetComponent<Character_Item>() is Character_Item item)
+			{
+				Material m = item.GetComponentInChildren<MeshRenderer>().materials[0];
+				Console.WriteLine("shop item " + item.Index + " " + item.char_type + " scale " + item.zoomTransform.localScale.x.ToString("0.00") + " brightness " + m.GetFloat("_OverallBrightNess").ToString("0.00"));
+			}
+		}
+		if (MNP.preloaderShown) Console.WriteLine("preloader");
+		foreach (MNPopup p in MNPopup.shown) Console.WriteLine("popup \"" + p.title + "\" [" + string.Join(", ", p.actions.Select(a => a.Key)) + "]");
+		foreach (LocalNotification.Scheduled n in LocalNotification.scheduled) Console.WriteLine("notification " + n.id + " in " + n.delayMs + "ms: " + n.message);
+		Car car = Scene.car;
+		Console.WriteLine("car " + Characters_cls.currentSelected + " x " + car.transform.position.x.ToString("0.0") + " y " + car.transform.position.y.ToString("0.0") + " angle " + car.transform.eulerAngles.z.ToString("0") + " speed " + car.GetComponent<Rigidbody2D>().velocity.magnitude.ToString("0.0") + (car.isGrounded ? " grounded" : " in the air") + " fuel " + car.currentFuel.ToString("0.0") + "/" + car.TotalFuel.ToString("0.0"));
+		foreach (Car_AI ai in Scene.aiCars.Where(a => a.gameObject.activeInHierarchy))
+			Console.WriteLine("ai " + ai.AI_Index + " " + ai.vehicles.ai_Char_Type + " x " + ai.transform.position.x.ToString("0.0") + " z " + ai.transform.position.z.ToString("0.0") + " rank " + ai.infoPlayer.player_Rank + " " + ai.infoPlayer.statusGame);
+		Console.WriteLine("---");
+	}
+}

@@ -1,0 +1,109 @@
+// The console host: plays Unity's part. It builds the scene, runs the player loop at 50 frames a
+// second and turns typed commands into touches, ground contact, pickups and button presses.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Doozy.Engine.UI;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+	const float FrameTime = 0.02f;
+
+	public static int Main(string[] args)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		string prefs = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs";
+		string xml = Path.Combine(AppContext.BaseDirectory, "Constants.xml");
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			if (args[i] == "--prefs") prefs = args[i + 1];
+			else if (args[i] == "--xml") xml = args[i + 1];
+		}
+		PlayerPrefs.FilePath = prefs;
+		AudioSource.onPlay = (source, clip) => Console.WriteLine("sound " + (clip != null ? clip.name : source.name));
+		Scene.Build(xml);
+		Ground.Setup();
+		Engine.Load();
+		Run(0.1f);
+		Console.WriteLine("ready");
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] w = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0 || w[0].StartsWith("#")) continue;
+			string arg = w.Length > 1 ? w[1].Trim() : "";
+			if (w[0] == "quit") break;
+			try { Command(w[0], arg); }
+			catch (Exception e) { Console.WriteLine("EXCEPTION in command " + line + ": " + e); }
+		}
+		return 0;
+	}
+
+	static void Run(float seconds)
+	{
+		for (int n = Mathf.RoundToInt(seconds / FrameTime); n > 0; n--) Engine.Step(FrameTime);
+	}
+
+	static void Command(string cmd, string arg)
+	{
+		switch (cmd)
+		{
+			case "wait": Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+			case "touch": Touch(true); break;
+			case "release": Touch(false); break;
+			case "air": Ground.Jump(); break;
+			case "ground": Ground.Land(false); break;
+			case "crash": Ground.Land(true); break;
+			case "hit": Ground.Hit(arg); break;
+			case "click": Click(arg); break;
+			case "scroll": Scroll(int.Parse(arg)); break;
+			case "ads": Custom_Advertisment.adsAvailable = arg == "on"; Console.WriteLine("ads " + arg); break;
+			case "skipvideo": Custom_Advertisment.skipNextVideo = true; break;
+			case "pause": Engine.Pause(true); Console.WriteLine("paused"); break;
+			case "resume": Engine.Pause(false); Console.WriteLine("resumed"); break;
+			case "hud": Hud.Print(); break;
+			default: Console.WriteLine("unknown command " + cmd); break;
+		}
+		Engine.Step(FrameTime);
+	}
+
+	// A finger on the screen lands on the topmost panel, or else on the full-screen touch detector.
+	static void Touch(bool down)
+	{
+		UIButton detector = Doozy_Manager.instance.touch_Detector;
+		GameObject panel = Engine.All.FirstOrDefault(g => g.CompareTag("Panel") && g.activeInHierarchy);
+		if (down && panel != null) { Console.WriteLine("touch lands on " + panel.name); return; }
+		if (!detector.gameObject.activeInHierarchy) { Console.WriteLine("touch detector is off"); return; }
+		if (down) detector.OnPointerDown.Invoke();
+		else detector.OnPointerUp.Invoke();
+	}
+
+	static void Click(string name)
+	{
+		MNPopup popup = MNPopup.shown.LastOrDefault(p => p.actions.Any(a => a.Key == name));
+		if (popup != null) { popup.Press(name); Console.WriteLine("pressed " + name + " on \"" + popup.title + "\""); return; }
+		GameObject g = Engine.All.FirstOrDefault(o => o.name == name && o.activeInHierarchy && (o.GetComponent<Button>() != null || o.GetComponent<UIButton>() != null));
+		if (g == null) { Console.WriteLine("no button " + name + " on screen"); return; }
+		Console.WriteLine("clicked " + name);
+		if (g.GetComponent<Button>() is Button b) b.onClick.Invoke();
+		else g.GetComponent<UIButton>().SendButtonClick();
+	}
+
+	// Drags the shop by whole cells, as a swipe that settles on a vehicle.
+	static void Scroll(int cells)
+	{
+		UIScrollView view = Characters_cls.instance.shop_scrollView;
+		if (!view.gameObject.activeInHierarchy) { Console.WriteLine("the shop is closed"); return; }
+		float width = view.GetComponent<UIGrid>().cellWidth;
+		int shown = Scene.shopItems.Count(i => i.activeSelf);
+		int at = Mathf.Clamp(Mathf.RoundToInt(-view.transform.localPosition.x / width) + cells, 0, shown - 1);
+		view.transform.localPosition = new Vector3(-at * width, 0f, 0f);
+		view.GetComponent<UIPanel>().clipOffset = new Vector2(at * width, 0f);
+		Console.WriteLine("scrolled to cell " + at);
+	}
+}
