@@ -56,11 +56,17 @@ public static class Ground
 				continue;
 			}
 			if (p.y > 0.05f) { Leave(b); continue; }
+			if (b.onRoof != Mathf.Abs(Mathf.DeltaAngle(0f, b.rb.transform.eulerAngles.z)) > 90f)
+			{
+				Leave(b);
+				Touchdown(b, false);
+			}
 			b.rb.MovePosition(new Vector2(p.x, 0f));
 			if (b.rb.velocity.y < 0f) b.rb.velocity = new Vector2(b.rb.velocity.x, 0f);
 			if (b.onRoof)
 			{
 				b.rb.velocity = new Vector2(b.rb.velocity.x * 0.9f, 0f);
+				b.rb.angularVelocity = 0f;
 				Roof(b)?.SendMessage("OnTriggerStay2D", baseCollider);
 				continue;
 			}
@@ -128,12 +134,12 @@ public static class Ground
 		System.Console.WriteLine(player.onRoof ? "landed on the roof" : "landed on the wheels");
 	}
 
-	// The car drives into the nearest shown pickup with that tag.
+	// The car drives into the next shown pickup with that tag.
 	public static void Hit(string tag)
 	{
 		Vector3 at = Scene.car.transform.position;
-		GameObject target = Engine.All.Where(g => g.CompareTag(tag) && g.activeInHierarchy)
-			.OrderBy(g => Mathf.Abs(g.transform.position.x - at.x)).FirstOrDefault();
+		GameObject target = Engine.All.Where(g => g.CompareTag(tag) && g.activeInHierarchy && g.transform.position.x > at.x - 5f)
+			.OrderBy(g => g.transform.position.x).FirstOrDefault();
 		if (target == null) { System.Console.WriteLine("no " + tag + " on the track"); return; }
 		System.Console.WriteLine("hit " + target.name + " at x " + target.transform.position.x.ToString("0"));
 		Scene.car.gameObject.SendMessage("OnTriggerEnter2D", target.GetComponent<Collider2D>());

@@ -22,6 +22,7 @@ public static class Hud
 		foreach (GameObject g in Engine.All.Where(Shown))
 		{
 			if (g.CompareTag("Panel")) Console.WriteLine("panel " + g.name);
+			if (g.CompareTag("Overlay")) Console.WriteLine("overlay " + g.name + " " + g.GetComponent<Image>().color);
 			if (g.GetComponent<TMP_Text>() is TMP_Text l) Console.WriteLine("label " + g.name + ": " + l.text + (l.alpha < 0.05f ? " (faded)" : ""));
 			if (g.GetComponent<Image>() is Image i && i.type == Image.Type.Filled) Console.WriteLine("bar " + g.name + ": " + i.fillAmount.ToString("0.00"));
 			if (g.GetComponent<Character_Item>() is Character_Item item)
@@ -35,6 +36,8 @@ public static class Hud
 		foreach (LocalNotification.Scheduled n in LocalNotification.scheduled) Console.WriteLine("notification " + n.id + " in " + n.delayMs + "ms: " + n.message);
 		Car car = Scene.car;
 		Console.WriteLine("car " + Characters_cls.currentSelected + " x " + car.transform.position.x.ToString("0.0") + " y " + car.transform.position.y.ToString("0.0") + " angle " + car.transform.eulerAngles.z.ToString("0") + " speed " + car.GetComponent<Rigidbody2D>().velocity.magnitude.ToString("0.0") + (car.isGrounded ? " grounded" : " in the air") + " fuel " + car.currentFuel.ToString("0.0") + "/" + car.TotalFuel.ToString("0.0"));
+		Transform cam = Doozy_Manager.instance.cameras.mainCam.transform;
+		Console.WriteLine("world finish x " + car._levelEndObject.transform.position.x.ToString("0") + " detector x " + car._levelEndDetector.transform.position.x.ToString("0") + " camera " + cam.position + " fog " + RenderSettings.fogColor + " " + RenderSettings.fogStartDistance + "-" + RenderSettings.fogEndDistance + " far " + Doozy_Manager.instance.cameras.mainCam.farClipPlane + " fire rings " + Engine.All.Count(g => g.CompareTag("FireRing") && g.activeInHierarchy));
 		foreach (Car_AI ai in Scene.aiCars.Where(a => a.gameObject.activeInHierarchy))
 			Console.WriteLine("ai " + ai.AI_Index + " " + ai.vehicles.ai_Char_Type + " x " + ai.transform.position.x.ToString("0.0") + " z " + ai.transform.position.z.ToString("0.0") + " rank " + ai.infoPlayer.player_Rank + " " + ai.infoPlayer.statusGame);
 		Console.WriteLine("---");

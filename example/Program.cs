@@ -25,7 +25,7 @@ public static class Program
 			else if (args[i] == "--xml") xml = args[i + 1];
 		}
 		PlayerPrefs.FilePath = prefs;
-		AudioSource.onPlay = (source, clip) => Console.WriteLine("sound " + (clip != null ? clip.name : source.name));
+		AudioSource.onPlay = (source, clip) => Console.WriteLine("sound " + (clip != null ? clip.name : source.name) + " pitch " + source.pitch.ToString("0.00"));
 		Scene.Build(xml);
 		Ground.Setup();
 		Engine.Load();

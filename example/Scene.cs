@@ -163,8 +163,10 @@ public static class Scene
 		doozy.DG_Animation.fuel_Alpha.loopType = LoopType.Yoyo;
 		doozy.effects = new Doozy_Manager.EFFECTS { gift_Par = Effect<ParticleSystem>("gift_Par", ui) };
 		doozy.fadeImage = Add<Image>("Fade", ui);
+		doozy.fadeImage.tag = "Overlay";
 		doozy.fadeImage.gameObject.SetActive(false);
 		doozy.flashImage = Add<Image>("Flash", ui);
+		doozy.flashImage.tag = "Overlay";
 		doozy.flashImage.gameObject.SetActive(false);
 
 		var countdown = hud.AddComponent<Countdown_Timer>();
@@ -385,8 +387,9 @@ public static class Scene
 		challenges.giftBtn = Btn("btn_ChallengeGift", home, challenges.GiftClick).gameObject;
 		Btn("btn_ShowChallenge", menu.transform, challenges.ShowChallengeHome_Click);
 		Btn("btn_HideChallenge", home, challenges.HideChallengeHome_Click);
-		challenges.challengeAmount_txt = Label("lbl_challengeAmount", chCanvas.transform);
-		challenges.challengBonus_alpha = Anim("challengBonus_alpha", chCanvas.transform, challenges.challengeAmount_txt, DOTweenAnimationType.Fade, 0f, Vector3.zero, 1.5f);
+		challenges.challengBonus_alpha = Anim("challengBonus_alpha", chCanvas.transform, null, DOTweenAnimationType.Fade, 0f, Vector3.zero, 1.5f);
+		challenges.challengeAmount_txt = Label("lbl_challengeAmount", challenges.challengBonus_alpha.transform);
+		challenges.challengBonus_alpha.target = challenges.challengeAmount_txt;
 		challenges.challengBonus_alpha.gameObject.SetActive(false);
 		var chBezier = Add<Coin_Beizer>("ChallengeBezier", chCanvas.transform);
 		chBezier.coinPrefab = bezierCoin;

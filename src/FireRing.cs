@@ -2,7 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// A ring of fire on the track. Driving through it makes it grow and fade away; placing the part
+/// A ring of fire on the track. Driving through it makes it grow, fade and go; placing the part
 /// again restores it.
 /// </summary>
 public class FireRing : MonoBehaviour
@@ -17,7 +17,7 @@ public class FireRing : MonoBehaviour
 			return;
 		isFaded = true;
 		ringCollider.enabled = false;
-		transform.DOScale(Vector3.one * 1.5f, 0.3f);
+		transform.DOScale(Vector3.one * 1.5f, 0.3f).OnComplete(() => gameObject.SetActive(false));
 		foreach (MeshRenderer r in ringRenderers)
 		{
 			r.material.DOFade(0f, 0.3f);

@@ -6,7 +6,7 @@ public class LaunchTests
 	public void A_first_launch_shows_the_main_menu()
 	{
 		using var game = new Game();
-		string screen = Game.LastScreen(game.Play("hud"));
+		string screen = Game.Screens(game.Play("hud"))[0];
 		Assert.Contains("label lbl_coinCount: <sprite=0>30", screen);
 		Assert.Contains("label lbl_currentLevel: 1", screen);
 		Assert.Contains("label lbl_destLevel: 2", screen);
