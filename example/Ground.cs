@@ -127,11 +127,13 @@ public static class Ground
 		System.Console.WriteLine("air");
 	}
 
-	public static void Land(bool upsideDown)
+	// Lands the player's car (0) or that AI car now.
+	public static void Land(bool upsideDown, int car)
 	{
-		if (!player.inAir) Leave(player);
-		Touchdown(player, upsideDown);
-		System.Console.WriteLine(player.onRoof ? "landed on the roof" : "landed on the wheels");
+		Body b = bodies[car];
+		if (!b.inAir) Leave(b);
+		Touchdown(b, upsideDown);
+		System.Console.WriteLine(b.owner.name + (b.onRoof ? " landed on the roof" : " landed on the wheels"));
 	}
 
 	// The car drives into the next shown pickup with that tag.

@@ -38,8 +38,10 @@ public static class Hud
 		Console.WriteLine("car " + Characters_cls.currentSelected + " x " + car.transform.position.x.ToString("0.0") + " y " + car.transform.position.y.ToString("0.0") + " angle " + car.transform.eulerAngles.z.ToString("0") + " speed " + car.GetComponent<Rigidbody2D>().velocity.magnitude.ToString("0.0") + (car.isGrounded ? " grounded" : " in the air") + " fuel " + car.currentFuel.ToString("0.0") + "/" + car.TotalFuel.ToString("0.0"));
 		Transform cam = Doozy_Manager.instance.cameras.mainCam.transform;
 		Console.WriteLine("world finish x " + car._levelEndObject.transform.position.x.ToString("0") + " detector x " + car._levelEndDetector.transform.position.x.ToString("0") + " camera " + cam.position + " fog " + RenderSettings.fogColor + " " + RenderSettings.fogStartDistance + "-" + RenderSettings.fogEndDistance + " far " + Doozy_Manager.instance.cameras.mainCam.farClipPlane + " fire rings " + Engine.All.Count(g => g.CompareTag("FireRing") && g.activeInHierarchy));
+		if (Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.MULTI_PLAYER)
+			Console.WriteLine("race player rank " + car.infoPlayer.player_Rank + " " + car.infoPlayer.statusGame + " tries " + AI_Manager.instance.tryCount + " lanes " + Path_Manager.instance.laneType);
 		foreach (Car_AI ai in Scene.aiCars.Where(a => a.gameObject.activeInHierarchy))
-			Console.WriteLine("ai " + ai.AI_Index + " " + ai.vehicles.ai_Char_Type + " x " + ai.transform.position.x.ToString("0.0") + " z " + ai.transform.position.z.ToString("0.0") + " rank " + ai.infoPlayer.player_Rank + " " + ai.infoPlayer.statusGame);
+			Console.WriteLine("ai " + ai.AI_Index + " " + ai.vehicles.ai_Char_Type  + " x " + ai.transform.position.x.ToString("0.0") + " y " + ai.transform.position.y.ToString("0.0") + " angle " + ai.transform.eulerAngles.z.ToString("0")  + " z " + ai.transform.position.z.ToString("0.0") + " flips " + ai.flipEffectParent.childCount + " rank " + ai.infoPlayer.player_Rank + " " + ai.infoPlayer.statusGame);
 		Console.WriteLine("---");
 	}
 }

@@ -19,14 +19,17 @@ public static class Program
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		string prefs = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs";
 		string xml = Path.Combine(AppContext.BaseDirectory, "Constants.xml");
+		var lanes = Path_Manager.LANETYPE.MULTI;
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--prefs") prefs = args[i + 1];
 			else if (args[i] == "--xml") xml = args[i + 1];
+			else if (args[i] == "--lanes") lanes = (Path_Manager.LANETYPE)Enum.Parse(typeof(Path_Manager.LANETYPE), args[i + 1]);
+			else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[i + 1]));
 		}
 		PlayerPrefs.FilePath = prefs;
 		AudioSource.onPlay = (source, clip) => Console.WriteLine("sound " + (clip != null ? clip.name : source.name) + " pitch " + source.pitch.ToString("0.00"));
-		Scene.Build(xml);
+		Scene.Build(xml, lanes);
 		Ground.Setup();
 		Engine.Load();
 		Run(0.1f);
@@ -57,8 +60,8 @@ public static class Program
 			case "touch": Touch(true); break;
 			case "release": Touch(false); break;
 			case "air": Ground.Jump(); break;
-			case "ground": Ground.Land(false); break;
-			case "crash": Ground.Land(true); break;
+			case "ground": Ground.Land(false, 0); break;
+			case "crash": Ground.Land(true, arg == "" ? 0 : int.Parse(arg)); break;
 			case "hit": Ground.Hit(arg); break;
 			case "click": Click(arg); break;
 			case "scroll": Scroll(int.Parse(arg)); break;
@@ -83,12 +86,17 @@ public static class Program
 		else detector.OnPointerUp.Invoke();
 	}
 
+	// A button is pressed when it is shown and no panel lies over it.
 	static void Click(string name)
 	{
 		MNPopup popup = MNPopup.shown.LastOrDefault(p => p.actions.Any(a => a.Key == name));
 		if (popup != null) { popup.Press(name); Console.WriteLine("pressed " + name + " on \"" + popup.title + "\""); return; }
 		GameObject g = Engine.All.FirstOrDefault(o => o.name == name && o.activeInHierarchy && (o.GetComponent<Button>() != null || o.GetComponent<UIButton>() != null));
 		if (g == null) { Console.WriteLine("no button " + name + " on screen"); return; }
+		GameObject top = Engine.All.LastOrDefault(o => o.CompareTag("Panel") && o.activeInHierarchy);
+		bool inside = false;
+		for (Transform t = g.transform; t != null && !inside; t = t.parent) inside = top != null && t.gameObject == top;
+		if (top != null && !inside) { Console.WriteLine(name + " is under " + top.name); return; }
 		Console.WriteLine("clicked " + name);
 		if (g.GetComponent<Button>() is Button b) b.onClick.Invoke();
 		else g.GetComponent<UIButton>().SendButtonClick();

@@ -88,7 +88,7 @@ public static class Scene
 		}
 	}
 
-	public static void Build(string xmlPath)
+	public static void Build(string xmlPath, Path_Manager.LANETYPE lanes)
 	{
 		GameObject prefabs = Go("Prefabs", null, false);
 		GameObject flipEffect = Go("FlipEffect", prefabs.transform);
@@ -219,13 +219,6 @@ public static class Scene
 		}
 		inventory.INVENTORY_ITMES = items.ToArray();
 
-		// Coin shop (billing is not part of the game: its packs are shown, nothing is bought)
-		var inapp = Add<Popup_Inapp_Manager>("Popup_Inapp_Manager", ui);
-		inapp.screens_parent = Panel("coinShop", ui);
-		Label("lbl_coinShopTitle", inapp.screens_parent.transform, "GET MORE COINS");
-		Btn("btn_CloseCoinShop", inapp.screens_parent.transform, inapp.Close_Click);
-		mm.lbl_coinCount_shop_Sreen = Label("lbl_coinCount_shop_Sreen", inapp.screens_parent.transform);
-
 		// Boosters
 		var boosters = Add<Booster_Manager>("Booster_Manager", ui);
 		GameObject boosterPanel = Panel("boosterPanel", menu.transform);
@@ -245,7 +238,7 @@ public static class Scene
 		};
 
 		var pathManager = Add<Path_Manager>("Path_Manager");
-		pathManager.laneType = Path_Manager.LANETYPE.MULTI;
+		pathManager.laneType = lanes;
 		pathManager.startPoint = Go("PathStart", null).transform;
 		pathManager.startPoint.position = new Vector3(-50f, 0f, 0f);
 		Material white = Mat("path_white");
@@ -355,8 +348,16 @@ public static class Scene
 		chars.req_Level_lbl = Label("lbl_Level", chars.req_Level_Btn.transform);
 		chars.select_Btn = Btn("btn_Select", shop.transform, chars.Select_Click).gameObject;
 		Btn("btn_CloseShop", shop.transform, chars.Close_Click);
-		chars.shopRediectBtn = Btn("btn_ShopRedirect", shop.transform, inapp.Open_Click);
+		Popup_Inapp_Manager inapp = null;
+		chars.shopRediectBtn = Btn("btn_ShopRedirect", shop.transform, () => inapp.Open_Click());
 		Btn("btn_Vehicles", menu.transform, () => chars.Character_Window_Click(false));
+
+		// Coin shop (billing is not part of the game: its packs are shown, nothing is bought)
+		inapp = Add<Popup_Inapp_Manager>("Popup_Inapp_Manager", ui);
+		inapp.screens_parent = Panel("coinShop", ui);
+		Label("lbl_coinShopTitle", inapp.screens_parent.transform, "GET MORE COINS");
+		Btn("btn_CloseCoinShop", inapp.screens_parent.transform, inapp.Close_Click);
+		mm.lbl_coinCount_shop_Sreen = Label("lbl_coinCount_shop_Sreen", inapp.screens_parent.transform);
 
 		// ---------- retention gifts ----------
 		var gifts = Add<Gift_Manager>("Gift_Manager", menu.transform);
@@ -544,7 +545,7 @@ public static class Scene
 	static Car_AI BuildAI(int index, GameObject flipEffect, out TextMeshProUGUI nameLabel)
 	{
 		GameObject obj = Go("AI_Car_" + index);
-		obj.transform.position = new Vector3(0f, 0f, 0f);
+		obj.transform.position = new Vector3(0f, 0f, index == 1 ? -Path_Manager.AI_PATH_OFFSET : Path_Manager.AI_PATH_OFFSET * (index - 1));
 		obj.AddComponent<playerInfo>();
 		var rb = obj.AddComponent<Rigidbody2D>();
 		rb.isKinematic = true;

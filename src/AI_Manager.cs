@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The AI racers of an online race: their start slots, vehicles and touches, and the ranking of
-/// all racers. Every failed try makes the AI cars a little slower; passing a level resets that.
+/// all racers. Each AI car drives with its own strength, drawn for every race; every failed try
+/// makes them a little weaker, and passing a level resets that.
 /// </summary>
 public class AI_Manager : MonoBehaviour
 {
@@ -42,7 +43,7 @@ public class AI_Manager : MonoBehaviour
 	{
 		foreach (Car_AI ai in ai_Cars)
 		{
-			ai.force_amount = Mathf.Max(0.5f, 1f - slowDownPerTry * tryCount);
+			ai.force_amount = Mathf.Max(0.5f, 1f - slowDownPerTry * tryCount) * Random.Range(0.85f, 1.1f);
 			ai.StartGame();
 		}
 	}

@@ -10,6 +10,14 @@ public sealed class Game : IDisposable
 {
 	public readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".prefs");
 	string xml;
+	string options = " --seed 3";
+
+	/// <summary>An option of the host: another seed, the track's lanes.</summary>
+	public Game Option(string option)
+	{
+		options += " " + option;
+		return this;
+	}
 
 	/// <summary>A phone that has played before: these saved values are on it.</summary>
 	public Game Saved(params string[] keyValues)
@@ -33,7 +41,7 @@ public sealed class Game : IDisposable
 	public string Play(params string[] commands)
 	{
 		string dll = Path.Combine(AppContext.BaseDirectory, "Example.dll");
-		string args = "exec \"" + dll + "\" --prefs \"" + Prefs + "\"" + (xml != null ? " --xml \"" + xml + "\"" : "");
+		string args = "exec \"" + dll + "\" --prefs \"" + Prefs + "\"" + (xml != null ? " --xml \"" + xml + "\"" : "") + options;
 		var start = new ProcessStartInfo("dotnet", args)
 		{
 			RedirectStandardInput = true,
@@ -42,20 +50,21 @@ public sealed class Game : IDisposable
 			UseShellExecute = false,
 		};
 		using Process p = Process.Start(start);
-		p.ErrorDataReceived += (s, e) => { };
+		var log = new System.Text.StringBuilder();
+		p.ErrorDataReceived += (s, e) => { lock (log) log.AppendLine(e.Data); };
 		p.BeginErrorReadLine();
 		p.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
 		p.StandardInput.Close();
 		string output = p.StandardOutput.ReadToEnd();
 		p.WaitForExit();
 		if (output.Contains("EXCEPTION")) throw new Exception("the game raised an exception:\n" + output);
-		return output;
+		lock (log) return output + "--- log\n" + log;
 	}
 
 	/// <summary>The screens printed by "hud", in order.</summary>
 	public static string[] Screens(string output)
 	{
-		return output.Split("--- screen").Skip(1).Select(s => s.Substring(0, s.IndexOf("\n---\n") + 1)).ToArray();
+		return output.Substring(0, output.IndexOf("--- log")).Split("--- screen").Skip(1).Select(s => s.Substring(0, s.IndexOf("\n---\n") + 1)).ToArray();
 	}
 
 	/// <summary>A number printed after the label or word given, e.g. Value(screen, "fuel ").</summary>
