@@ -23,7 +23,8 @@ public static class Hud
 		{
 			if (g.CompareTag("Panel")) Console.WriteLine("panel " + g.name);
 			if (g.CompareTag("Overlay")) Console.WriteLine("overlay " + g.name + " " + g.GetComponent<Image>().color);
-			if (g.GetComponent<TMP_Text>() is TMP_Text l) Console.WriteLine("label " + g.name + ": " + l.text + (l.alpha < 0.05f ? " (faded)" : ""));
+			if (g.GetComponent<TMP_Text>() is TMP_Text l) Console.WriteLine("label " + g.name + ": " + l.text + (l.alpha < 0.05f ? " (faded)" : l.alpha < 0.99f ? " (alpha " + l.alpha.ToString("0.00") + ")" : ""));
+			if (g.GetComponent<Button>() != null) Console.WriteLine("button " + g.name);
 			if (g.GetComponent<Image>() is Image i && i.type == Image.Type.Filled) Console.WriteLine("bar " + g.name + ": " + i.fillAmount.ToString("0.00"));
 			if (g.GetComponent<Character_Item>() is Character_Item item)
 			{
@@ -35,9 +36,10 @@ public static class Hud
 		foreach (MNPopup p in MNPopup.shown) Console.WriteLine("popup \"" + p.title + "\" [" + string.Join(", ", p.actions.Select(a => a.Key)) + "]");
 		foreach (LocalNotification.Scheduled n in LocalNotification.scheduled) Console.WriteLine("notification " + n.id + " in " + n.delayMs + "ms: " + n.message);
 		Car car = Scene.car;
-		Console.WriteLine("car " + Characters_cls.currentSelected + " x " + car.transform.position.x.ToString("0.0") + " y " + car.transform.position.y.ToString("0.0") + " angle " + car.transform.eulerAngles.z.ToString("0") + " speed " + car.GetComponent<Rigidbody2D>().velocity.magnitude.ToString("0.0") + (car.isGrounded ? " grounded" : " in the air") + " fuel " + car.currentFuel.ToString("0.0") + "/" + car.TotalFuel.ToString("0.0"));
+		GameObject model = Vehicle_Manager.instance.vehicles.First(v => v.activeSelf);
+		Console.WriteLine("car " + Characters_cls.ScurrentSelected + " " + model.name + (car.carAudioSource.gameObject.activeSelf ? " engine" : " footsteps") + " x " + car.transform.position.x.ToString("0.0") + " y " + car.transform.position.y.ToString("0.0") + " angle " + car.transform.eulerAngles.z.ToString("0") + " speed " + car.GetComponent<Rigidbody2D>().velocity.magnitude.ToString("0.0") + (car.isGrounded ? " grounded" : " in the air") + " fuel " + car.currentFuel.ToString("0.0") + "/" + car.TotalFuel.ToString("0.0") + " power " + car.final_Speed.ToString("0.0") + " flip coins " + car.final_Flip_Coin);
 		Transform cam = Doozy_Manager.instance.cameras.mainCam.transform;
-		Console.WriteLine("world finish x " + car._levelEndObject.transform.position.x.ToString("0") + " detector x " + car._levelEndDetector.transform.position.x.ToString("0") + " camera " + cam.position + " fog " + RenderSettings.fogColor + " " + RenderSettings.fogStartDistance + "-" + RenderSettings.fogEndDistance + " far " + Doozy_Manager.instance.cameras.mainCam.farClipPlane + " fire rings " + Engine.All.Count(g => g.CompareTag("FireRing") && g.activeInHierarchy));
+		Console.WriteLine("world finish x " + car._levelEndObject.transform.position.x.ToString("0") + " detector x " + car._levelEndDetector.transform.position.x.ToString("0") + " camera " + cam.position + " fog " + RenderSettings.fogColor + " " + RenderSettings.fogStartDistance + "-" + RenderSettings.fogEndDistance + " far " + Doozy_Manager.instance.cameras.mainCam.farClipPlane + " fire rings " + Engine.All.Count(g => g.CompareTag("FireRing") && g.activeInHierarchy) + " path " + Path_Manager.instance.currentPathType);
 		if (Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.MULTI_PLAYER)
 			Console.WriteLine("race player rank " + car.infoPlayer.player_Rank + " " + car.infoPlayer.statusGame + " tries " + AI_Manager.instance.tryCount + " lanes " + Path_Manager.instance.laneType);
 		foreach (Car_AI ai in Scene.aiCars.Where(a => a.gameObject.activeInHierarchy))

@@ -70,6 +70,7 @@ public static class Program
 			case "pause": Engine.Pause(true); Console.WriteLine("paused"); break;
 			case "resume": Engine.Pause(false); Console.WriteLine("resumed"); break;
 			case "hud": Hud.Print(); break;
+			case "hours": Hours(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 			default: Console.WriteLine("unknown command " + cmd); break;
 		}
 		Engine.Step(FrameTime);
@@ -100,6 +101,16 @@ public static class Program
 		Console.WriteLine("clicked " + name);
 		if (g.GetComponent<Button>() is Button b) b.onClick.Invoke();
 		else g.GetComponent<UIButton>().SendButtonClick();
+	}
+
+	// The phone's clock moves on: the saved install time goes that many hours back, as the gifts
+	// count from it; the gift button looks at it when the game starts.
+	static void Hours(float hours)
+	{
+		Gift_Manager gifts = Gift_Manager.instance;
+		gifts.appInstallTime = gifts.appInstallTime.AddHours(-hours);
+		PlayerPrefs.SetString("appInstallTime", gifts.appInstallTime.ToBinary().ToString());
+		Console.WriteLine("installed " + (DateTime.Now - gifts.appInstallTime).TotalHours.ToString("0") + " hours ago");
 	}
 
 	// Drags the shop by whole cells, as a swipe that settles on a vehicle.

@@ -138,6 +138,7 @@ public static class Scene
 		GameObject menu = doozy.view_MainMenu = Go("view_MainMenu", ui);
 		GameObject hud = doozy.view_GamePlay = Go("view_GamePlay", ui);
 		mm.rd_UpgradeTutorial = Add<RD_Events>("rd_UpgradeTutorial", menu.transform);
+		Label("lbl_UpgradeHint", mm.rd_UpgradeTutorial.transform, "UPGRADE!");
 		mm.rd_UpgradeTutorial.gameObject.SetActive(false);
 		mm.rd_Lowfuel = Add<RD_Events>("rd_Lowfuel", hud.transform);
 		mm.rd_Lowfuel.gameObject.SetActive(false);

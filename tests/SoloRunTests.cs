@@ -25,7 +25,7 @@ public class SoloRunTests
 		Assert.True(Game.Value(s[1], "label lbl_fuelAmount: ") < 100);
 		Assert.True(Game.Value(s[1], " speed ") > 20);
 		Assert.Equal(Game.Value(s[2], " fuel "), Game.Value(s[3], " fuel "));
-		Assert.True(Game.Value(s[3], "car 0 x ") > Game.Value(s[2], "car 0 x "));
+		Assert.True(Game.Value(s[3], "engine x ") > Game.Value(s[2], "engine x "));
 	}
 
 	[Fact]
@@ -106,7 +106,7 @@ public class SoloRunTests
 		Assert.Contains("label lbl_bestscore: best 1000m", s[1]);
 		Assert.Contains("label lbl_fuelAmount: 100%", s[1]);
 		Assert.Contains("bar progress_level: 0.00", s[1]);
-		Assert.Contains("car 0 x 0.0 y 0.0 angle 0 speed 0.0", s[1]);
+		Assert.Contains("engine x 0.0 y 0.0 angle 0 speed 0.0", s[1]);
 		Assert.True(Game.Value(s[1], "camera (") < 1f, "the camera is back at the start");
 		Assert.DoesNotContain("panel", s[1]);
 	}
