@@ -226,7 +226,7 @@ public static class Scene
 		Label("lbl_boosterOffer", boosterPanel.transform, "2X FLIP COINS");
 		Btn("btn_TakeBooster", boosterPanel.transform, () => boosters.Take_Click(0));
 		Btn("btn_NoThanksBooster", boosterPanel.transform, () => boosters.NoThanks_Click(0));
-		boosters.boosters = new[] { new Booster_Manager.BOOSTER { name = "2X FLIP COINS", time = 60f, otherObjects = new[] { boosterPanel }, lbl_timer = Label("lbl_boosterTimer", hud.transform) } };
+		boosters.boosters = new[] { new Booster_Manager.BOOSTER { name = "2X FLIP COINS", time = 60f, otherObjects = new[] { boosterPanel }, lbl_timer = Label("lbl_boosterTimer", top) } };
 
 		// ---------- world ----------
 		var themes = Add<ThemeManager>("ThemeManager");

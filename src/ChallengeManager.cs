@@ -506,20 +506,19 @@ public class ChallengeManager : MonoBehaviour
 
         else if (challengetype == CHALLENGETYPE.TOTAL_FLIP_SEQUENCE)
         {
-            // The total-sequence text reuses the single-game wording.
             if (cr_FlipSequence == 2)
-                challengeDescription.text = "DO " + cr_Total_FlipSequence_combo + " DOUBLE FLIPS IN ONE GAME";
+                challengeDescription.text = "DO " + cr_Total_FlipSequence_combo + " DOUBLE FLIPS IN TOTAL";
             else if (cr_FlipSequence == 3)
-                challengeDescription.text = "DO " + cr_Total_FlipSequence_combo + " TRIPLE FLIPS IN ONE GAME";
+                challengeDescription.text = "DO " + cr_Total_FlipSequence_combo + " TRIPLE FLIPS IN TOTAL";
             else if (cr_FlipSequence == 4)
-                challengeDescription.text = "DO " + cr_Total_FlipSequence_combo + " QUADRUPLE FLIPS IN ONE GAME";
+                challengeDescription.text = "DO " + cr_Total_FlipSequence_combo + " QUADRUPLE FLIPS IN TOTAL";
         }
 
         else if (challengetype == CHALLENGETYPE.PERFECT_LAND)
             challengeDescription.text = "MAKE " + cr_PerfectLand + " PERFECT LANDINGS IN ONE GAME";
 
         else if (challengetype == CHALLENGETYPE.TOTAL_PERFECT_LAND)
-            challengeDescription.text = "MAKE " + cr_TotalPerfectLand + " PERFECT LANDINGS IN ONE GAME";
+            challengeDescription.text = "MAKE " + cr_TotalPerfectLand + " PERFECT LANDINGS IN TOTAL";
 
         else if (challengetype == CHALLENGETYPE.DISTANCE)
             challengeDescription.text = "TRAVEL " + cr_Distance + "m IN ONE GAME";
