@@ -20,20 +20,26 @@ public static class Program
 		string prefs = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs";
 		string xml = Path.Combine(AppContext.BaseDirectory, "Constants.xml");
 		var lanes = Path_Manager.LANETYPE.MULTI;
-		for (int i = 0; i + 1 < args.Length; i += 2)
+		bool editor = false;
+		for (int i = 0; i < args.Length; i++)
 		{
-			if (args[i] == "--prefs") prefs = args[i + 1];
-			else if (args[i] == "--xml") xml = args[i + 1];
-			else if (args[i] == "--lanes") lanes = (Path_Manager.LANETYPE)Enum.Parse(typeof(Path_Manager.LANETYPE), args[i + 1]);
-			else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[i + 1]));
+			if (args[i] == "--editor") { editor = true; continue; }
+			if (i + 1 >= args.Length) break;
+			if (args[i] == "--prefs") prefs = args[++i];
+			else if (args[i] == "--xml") xml = args[++i];
+			else if (args[i] == "--lanes") lanes = (Path_Manager.LANETYPE)Enum.Parse(typeof(Path_Manager.LANETYPE), args[++i]);
+			else if (args[i] == "--seed") UnityEngine.Random.InitState(int.Parse(args[++i]));
 		}
 		PlayerPrefs.FilePath = prefs;
 		AudioSource.onPlay = (source, clip) => Console.WriteLine("sound " + (clip != null ? clip.name : source.name) + " pitch " + source.pitch.ToString("0.00"));
 		Scene.Build(xml, lanes);
 		Ground.Setup();
-		Engine.Load();
-		Run(0.1f);
-		Console.WriteLine("ready");
+		if (!editor)
+		{
+			Engine.Load();
+			Run(0.1f);
+		}
+		Console.WriteLine(editor ? "editing the scene" : "ready");
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -49,6 +55,7 @@ public static class Program
 
 	static void Run(float seconds)
 	{
+		if (!Application.isPlaying) return;
 		for (int n = Mathf.RoundToInt(seconds / FrameTime); n > 0; n--) Engine.Step(FrameTime);
 	}
 
@@ -71,9 +78,11 @@ public static class Program
 			case "resume": Engine.Pause(false); Console.WriteLine("resumed"); break;
 			case "hud": Hud.Print(); break;
 			case "hours": Hours(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+			case "show": Hud.Show(Find(arg)); break;
+			case "button": Press(arg); break;
 			default: Console.WriteLine("unknown command " + cmd); break;
 		}
-		Engine.Step(FrameTime);
+		Run(FrameTime);
 	}
 
 	// A finger on the screen lands on the topmost panel, or else on the full-screen touch detector.
@@ -101,6 +110,32 @@ public static class Program
 		Console.WriteLine("clicked " + name);
 		if (g.GetComponent<Button>() is Button b) b.onClick.Invoke();
 		else g.GetComponent<UIButton>().SendButtonClick();
+	}
+
+	// An object by its path from a root object, such as Part_0/mainSetup/Hover_Set.
+	static GameObject Find(string path)
+	{
+		string[] names = path.Split('/');
+		Transform t = Engine.All.First(g => g.transform.parent == null && g.name == names[0]).transform;
+		foreach (string n in names.Skip(1)) t = t.Find(n);
+		return t.gameObject;
+	}
+
+	// An inspector button (Odin's [Button]) of a script on the object: "button PATH Label".
+	static void Press(string arg)
+	{
+		int split = arg.IndexOf(' ');
+		GameObject g = Find(arg.Substring(0, split));
+		string label = arg.Substring(split + 1);
+		foreach (MonoBehaviour b in g.GetComponents<MonoBehaviour>())
+			foreach (var m in b.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+				if (m.GetCustomAttributes(typeof(Sirenix.OdinInspector.ButtonAttribute), true).FirstOrDefault() is Sirenix.OdinInspector.ButtonAttribute a && a.Name == label)
+				{
+					Console.WriteLine("pressed " + label + " on " + g.name);
+					m.Invoke(b, null);
+					return;
+				}
+		Console.WriteLine("no button " + label + " on " + g.name);
 	}
 
 	// The phone's clock moves on: the saved install time goes that many hours back, as the gifts

@@ -290,7 +290,7 @@ public static class Scene
 		camObj.transform.localPosition = new Vector3(0f, 6f, -20f);
 		doozy.cameras.mainCam = camObj.AddComponent<Camera>();
 		var follow = camObj.AddComponent<camFollow>();
-		follow.Player = follower.transform;
+		follow.Player = car.transform;
 		follow.isLocal = true;
 		follow.XFollow = follow.YFollow = true;
 
@@ -422,7 +422,7 @@ public static class Scene
 		var lanes = new HoverMesh[Path_Manager.NUMBER_OF_LANES];
 		for (int j = 0; j < lanes.Length; j++)
 		{
-			lanes[j] = Add<HoverMesh>("HoverMesh_" + j, set.transform);
+			lanes[j] = Add<HoverMesh>("Lane_" + j, set.transform);
 			lanes[j].hoverMR = new[] { Mesh("path", lanes[j].transform, grey), Mesh("rail", lanes[j].transform, grey) };
 		}
 		set.sm_hoverMeshes = lanes;

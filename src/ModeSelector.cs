@@ -17,8 +17,10 @@ public class ModeSelector : MonoBehaviour
 		Game_Manager.instance.mode_game = (Game_Manager._GAMEMODE)PlayerPrefs.GetInt("mode_game", 0);
 	}
 
+	// The world of the saved mode: the online cities go by level.
 	void Start()
 	{
+		CityGenerator.instance.ChangeMode();
 		UpdateGUI();
 	}
 
