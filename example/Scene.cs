@@ -489,6 +489,11 @@ public static class Scene
 			var outfits = figure.AddComponent<scr_Selector>();
 			outfits.outfits = new[] { Go("outfit_0", figure.transform), Go("outfit_1", figure.transform), Go("outfit_2", figure.transform) };
 		}
+		if (type == Character_Item.CHARTYPE.CAR || type == Character_Item.CHARTYPE.ROLLER)
+		{
+			Add<Wheel>("wheel_front", model.transform).transform.localPosition = new Vector3(1f, -0.5f, 0f);
+			Add<Wheel>("wheel_back", model.transform).transform.localPosition = new Vector3(-1f, -0.5f, 0f);
+		}
 		var trigger = model.AddComponent<Car_Trigger>();
 		trigger.player_car = player;
 		trigger.ai_car = ai;
