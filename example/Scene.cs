@@ -387,7 +387,7 @@ public static class Scene
 		challenges.progressImages = new[] { Bar("progress_challenge", home), Bar("progress_challengeInGame", inGame) };
 		challenges.skipBtn = Btn("btn_SkipChallenge", home, challenges.SkipChallenge_Click).gameObject;
 		challenges.giftBtn = Btn("btn_ChallengeGift", home, challenges.GiftClick).gameObject;
-		Btn("btn_ShowChallenge", menu.transform, challenges.ShowChallengeHome_Click);
+		Btn("btn_ShowChallenge", inGame, challenges.ShowChallengeHome_Click);
 		Btn("btn_HideChallenge", home, challenges.HideChallengeHome_Click);
 		challenges.challengBonus_alpha = Anim("challengBonus_alpha", chCanvas.transform, null, DOTweenAnimationType.Fade, 0f, Vector3.zero, 1.5f);
 		challenges.challengeAmount_txt = Label("lbl_challengeAmount", challenges.challengBonus_alpha.transform);
