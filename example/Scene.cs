@@ -47,8 +47,6 @@ public static class Scene
 		return p;
 	}
 
-	static T Effect<T>(string name, Transform parent) where T : Component, new() { return Add<T>(name, parent); }
-
 	static DOTweenAnimation Anim(string name, Transform parent, Component target, DOTweenAnimationType type, float endFloat, Vector3 endV3, float duration)
 	{
 		var a = Add<DOTweenAnimation>(name, parent);
@@ -162,7 +160,7 @@ public static class Scene
 		doozy.DG_Animation.perfectBonus_Move = Anim("perfectBonus_Move", hud.transform, doozy.DG_Animation.perfectBonus_Alpha.target, DOTweenAnimationType.LocalMove, 0f, new Vector3(0, 40, 0), 0.4f);
 		doozy.DG_Animation.fuel_Alpha.loops = -1;
 		doozy.DG_Animation.fuel_Alpha.loopType = LoopType.Yoyo;
-		doozy.effects = new Doozy_Manager.EFFECTS { gift_Par = Effect<ParticleSystem>("gift_Par", ui) };
+		doozy.effects = new Doozy_Manager.EFFECTS { gift_Par = Add<ParticleSystem>("gift_Par", ui) };
 		doozy.fadeImage = Add<Image>("Fade", ui);
 		doozy.fadeImage.tag = "Overlay";
 		doozy.fadeImage.gameObject.SetActive(false);
@@ -462,6 +460,15 @@ public static class Scene
 		return part;
 	}
 
+	// A car's boost, smoke, black smoke and stuck particles; the last two start hidden.
+	static ParticleSystem[] Particles(Transform car)
+	{
+		var p = new[] { Add<ParticleSystem>("boostPadEffect", car), Add<ParticleSystem>("smokeParticle", car), Add<ParticleSystem>("smokeParticle_Black", car), Add<ParticleSystem>("stuckParticle", car) };
+		p[2].gameObject.SetActive(false);
+		p[3].gameObject.SetActive(false);
+		return p;
+	}
+
 	static void Detectors(Transform parent, Car player, Car_AI ai)
 	{
 		foreach (Ground_Detector.DETECTOR_LOCATION loc in new[] { Ground_Detector.DETECTOR_LOCATION.FRONT, Ground_Detector.DETECTOR_LOCATION.BACK })
@@ -515,13 +522,12 @@ public static class Scene
 		c.coinParticle = coinParticle;
 		c.flip_Effect = flipEffect;
 		c.flip_confetti = confetti;
-		c.boostPadEffect = Effect<ParticleSystem>("boostPadEffect", obj.transform);
-		c.smokeParticle = Effect<ParticleSystem>("smokeParticle", obj.transform);
-		c.smokeParticle_Black = Effect<ParticleSystem>("smokeParticle_Black", obj.transform);
-		c.smokeParticle_Black.gameObject.SetActive(false);
-		c.stuckParticle = Effect<ParticleSystem>("stuckParticle", obj.transform);
-		c.stuckParticle.gameObject.SetActive(false);
-		c.win_Fireworks = Effect<ParticleSystem>("win_Fireworks", obj.transform);
+		ParticleSystem[] p = Particles(obj.transform);
+		c.boostPadEffect = p[0];
+		c.smokeParticle = p[1];
+		c.smokeParticle_Black = p[2];
+		c.stuckParticle = p[3];
+		c.win_Fireworks = Add<ParticleSystem>("win_Fireworks", obj.transform);
 		c.flipEffectParent = Go("flipEffectParent", obj.transform).transform;
 		c.carAudioSource = Add<AudioSource>("carAudioSource", obj.transform);
 		c.carAudioSource.clip = new AudioClip("engine");
@@ -561,12 +567,11 @@ public static class Scene
 		ai.carFollower = Go("AI_Follower_" + index).transform;
 		ai.flip_Effect = flipEffect;
 		ai.flipEffectParent = Go("flipEffectParent", obj.transform).transform;
-		ai.boostPadEffect = Effect<ParticleSystem>("boostPadEffect", obj.transform);
-		ai.smokeParticle = Effect<ParticleSystem>("smokeParticle", obj.transform);
-		ai.smokeParticle_Black = Effect<ParticleSystem>("smokeParticle_Black", obj.transform);
-		ai.smokeParticle_Black.gameObject.SetActive(false);
-		ai.stuckParticle = Effect<ParticleSystem>("stuckParticle", obj.transform);
-		ai.stuckParticle.gameObject.SetActive(false);
+		ParticleSystem[] p = Particles(obj.transform);
+		ai.boostPadEffect = p[0];
+		ai.smokeParticle = p[1];
+		ai.smokeParticle_Black = p[2];
+		ai.stuckParticle = p[3];
 		Detectors(obj.transform, null, ai);
 		ai.vehicles = obj.AddComponent<AI_Vehicles>();
 		var types = new[] { Character_Item.CHARTYPE.CAR, Character_Item.CHARTYPE.HOVERCAR, Character_Item.CHARTYPE.PERSON };

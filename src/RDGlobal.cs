@@ -21,11 +21,6 @@ public static class RDGlobal
 		return Format(value, "0.0");
 	}
 
-	public static string FormatNumber(int value)
-	{
-		return FormatNumber((float)value);
-	}
-
 	// The same, without a trailing zero decimal: 2000 gives 2K rather than 2.0K.
 	public static string FormatNumber_Without_Decimal_Zero(float value)
 	{

@@ -18,9 +18,9 @@ namespace DG.Tweening
 	using DG.Tweening.Core;
 
 	public delegate void TweenCallback();
-	public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, OutBack, InOutBounce, OutBounce, Flash }
-	public enum LoopType { Restart, Yoyo, Incremental }
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+	public enum Ease { Linear, InQuad, OutQuad, InCubic, InOutBounce, Flash }
+	public enum LoopType { Restart, Yoyo }
+	public enum RotateMode { Fast }
 
 	public class Tween
 	{
@@ -111,16 +111,8 @@ namespace DG.Tweening
 			switch (e)
 			{
 				case Ease.Linear: case Ease.Flash: return t;
-				case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-				case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-				case Ease.InOutSine: return -((float)Math.Cos(Math.PI * t) - 1f) / 2f;
 				case Ease.InQuad: return t * t;
-				case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - (float)Math.Pow(-2 * t + 2, 2) / 2;
 				case Ease.InCubic: return t * t * t;
-				case Ease.OutCubic: return 1 - (float)Math.Pow(1 - t, 3);
-				case Ease.InOutCubic: return t < 0.5f ? 4 * t * t * t : 1 - (float)Math.Pow(-2 * t + 2, 3) / 2;
-				case Ease.OutBack: { float c = 1.70158f; return 1 + (c + 1) * (float)Math.Pow(t - 1, 3) + c * (float)Math.Pow(t - 1, 2); }
-				case Ease.OutBounce: return Bounce(t);
 				case Ease.InOutBounce: return t < 0.5f ? (1 - Bounce(1 - 2 * t)) / 2 : (1 + Bounce(2 * t - 1)) / 2;
 				default: return 1 - (1 - t) * (1 - t);
 			}

@@ -28,10 +28,8 @@ namespace UnityEngine
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name; }
 		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
 		public static void Destroy(Object o) { Engine.Destroy(o); }
-		public static void Destroy(Object o, float t) { Engine.DestroyLater(o, t); }
 		public static void DestroyImmediate(Object o) { Engine.Destroy(o); }
 	}
 
@@ -89,7 +87,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in comps.ToArray()) if (c is MonoBehaviour) Engine.Send(c, method, arg);
 		}
-		public static GameObject Find(string name) { return Engine.objects.FirstOrDefault(g => !g.destroyed && g.name == name && g.activeInHierarchy); }
 	}
 
 	public class Component : Object
@@ -112,7 +109,6 @@ namespace UnityEngine
 	{
 		bool _enabled = true;
 		internal override bool IsOn { get { return _enabled; } }
-		public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
 		public bool enabled
 		{
 			get { return _enabled; }
@@ -130,8 +126,6 @@ namespace UnityEngine
 	{
 		public void Invoke(string method, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = method, at = Time.time + time }); }
 		public void CancelInvoke(string method) { Engine.invokes.RemoveAll(p => p.owner == (object)this && p.method == method); }
-		public void CancelInvoke() { Engine.invokes.RemoveAll(p => p.owner == (object)this); }
-		public bool IsInvoking(string method) { return Engine.invokes.Any(p => p.owner == (object)this && p.method == method); }
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			var co = new Coroutine { owner = this, routine = routine };
@@ -193,7 +187,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Pending> invokes = new List<Pending>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<KeyValuePair<Object, float>> doomed = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		internal static bool playing;
 		static float fixedAccum;
@@ -275,7 +268,6 @@ namespace UnityEngine
 			Time.deltaTime = dt * Time.timeScale;
 			Time.smoothDeltaTime = Time.deltaTime;
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			foreach (MonoBehaviour b in Live()) if (!b.started) { b.started = true; Send(b, "Start"); }
 			fixedAccum += Time.deltaTime;
 			while (fixedAccum >= Time.fixedDeltaTime - 1e-5f)
@@ -298,7 +290,6 @@ namespace UnityEngine
 			Call("LateUpdate");
 			foreach (Coroutine co in coroutines.ToArray())
 				if (co.endOfFrame && coroutines.Remove(co)) Resume(co);
-			foreach (var d in doomed.Where(d => d.Value <= Time.time).ToArray()) { doomed.Remove(d); Destroy(d.Key); }
 		}
 
 		internal static void Resume(Coroutine co)
@@ -313,8 +304,6 @@ namespace UnityEngine
 			co.resumeAt = y is WaitForSeconds w ? Time.time + w.seconds : Time.time + 1e-6f;
 			coroutines.Add(co);
 		}
-
-		internal static void DestroyLater(Object o, float t) { doomed.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
 
 		internal static void Destroy(Object o)
 		{
@@ -341,7 +330,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Instantiate: copies the object tree with its components, pointing references inside the tree at the copies.</summary>
-		internal static Object Clone(Object original, Transform parent)
+		internal static Object Clone(Object original)
 		{
 			if (original is Material m) return new Material(m);
 			GameObject root = original is Component oc ? oc.gameObject : (GameObject)original;
@@ -381,7 +370,6 @@ namespace UnityEngine
 						}
 					}
 			var top = (GameObject)map[root];
-			if (parent != null) top.transform.SetParent(parent, false);
 			if (playing) foreach (GameObject g in Tree(top, false).ToArray()) foreach (Component c in g.comps.ToArray()) Wake(c);
 			return original is Component ? map[original] : top;
 		}
@@ -399,7 +387,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, smoothDeltaTime, timeScale = 1f, fixedDeltaTime = 0.02f;
-		public static int frameCount;
 	}
 
 	public static class Application
@@ -410,7 +397,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object m) { Console.Error.WriteLine(m); }
-		public static void LogWarning(object m) { Console.Error.WriteLine(m); }
 		public static void LogError(object m) { Console.WriteLine("ERROR " + m); }
 	}
 
@@ -437,14 +423,12 @@ namespace UnityEngine
 			if (FilePath != null) File.WriteAllLines(FilePath, data.Select(p => p.Key + "\t" + p.Value));
 		}
 		static string Get(string k) { return Data().TryGetValue(k, out string v) ? v : null; }
-		public static bool HasKey(string k) { return Get(k) != null; }
 		public static int GetInt(string k, int d = 0) { return Get(k) is string v ? int.Parse(v) : d; }
 		public static float GetFloat(string k, float d = 0f) { return Get(k) is string v ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : d; }
 		public static string GetString(string k, string d = "") { return Get(k) ?? d; }
 		public static void SetInt(string k, int v) { Set(k, v.ToString()); }
 		public static void SetFloat(string k, float v) { Set(k, v.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetString(string k, string v) { Set(k, v); }
-		public static void Save() { }
 	}
 
 	public static class Random

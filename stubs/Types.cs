@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public class HideInInspector : Attribute { }
 	public class ExecuteInEditMode : Attribute { }
-	public class SerializeField : Attribute { }
 
 	public struct Vector2
 	{
@@ -36,7 +35,6 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public void Normalize() { float m = magnitude; if (m > 1e-5f) { x /= m; y /= m; z /= m; } else this = zero; }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -71,8 +69,6 @@ namespace UnityEngine
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public override string ToString() { return "RGBA(" + r.ToString("0.00") + ", " + g.ToString("0.00") + ", " + b.ToString("0.00") + ", " + a.ToString("0.00") + ")"; }
 	}
 
@@ -101,7 +97,6 @@ namespace UnityEngine
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length - 1e-4f); }
 		public static float DeltaAngle(float a, float b) { float d = Repeat(b - a, 360f); return d > 180f ? d - 360f : d; }
 	}
@@ -120,7 +115,6 @@ namespace UnityEngine
 		float torque;
 		Vector3 written;
 		float writtenZ;
-		public Vector2 position { get { return transform.position; } }
 		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
 		{
 			if (mode == ForceMode2D.Impulse) { if (!isKinematic) velocity += f * (1f / mass); }
@@ -171,9 +165,6 @@ namespace UnityEngine
 	public class BoxCollider2D : Collider2D { }
 	public class CapsuleCollider2D : Collider2D { }
 	public class CircleCollider2D : Collider2D { }
-	public class EdgeCollider2D : Collider2D { }
-
-	public class Shader { }
 
 	public class Material : Object
 	{
@@ -202,13 +193,12 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 
-	public class Camera : Behaviour { public float farClipPlane = 1000f; public static Camera main; }
+	public class Camera : Behaviour { public float farClipPlane = 1000f; }
 
 	public static class RenderSettings
 	{
-		public static bool fog = true;
 		public static Color fogColor;
-		public static float fogStartDistance, fogEndDistance, fogDensity;
+		public static float fogStartDistance, fogEndDistance;
 	}
 
 	public class AudioClip : Object { public AudioClip(string name) { this.name = name; } }
@@ -238,10 +228,7 @@ namespace UnityEngine
 		public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public void SetBool(string n, bool v) { parameters[n] = v; }
 		public void SetFloat(string n, float v) { parameters[n] = v; }
-		public void SetInteger(string n, int v) { parameters[n] = v; }
 		public void SetTrigger(string n) { parameters[n] = "trigger"; }
-		public bool GetBool(string n) { return parameters.TryGetValue(n, out object v) && v is bool b && b; }
-		public float GetFloat(string n) { return parameters.TryGetValue(n, out object v) && v is float f ? f : 0f; }
 	}
 }
 
