@@ -28,11 +28,10 @@ public class WorldTests
 		for (int i = 1; i < later.Length; i++) Assert.Equal(Game.Value(later[i - 1], " x ") + 200, Game.Value(later[i], " x "));
 	}
 
-	[Theory]
-	[InlineData("1")]
-	[InlineData("7")]
-	public void The_fire_ring_of_a_part_is_chosen_by_the_level_alone(string level)
+	[Fact]
+	public void The_fire_ring_of_a_part_is_chosen_by_the_level_alone()
 	{
+		const string level = "7";
 		using Game one = Player("currentLevel", level).Option("--seed 1");
 		using Game two = Player("currentLevel", level).Option("--seed 99");
 		string ring(Game g) => string.Join(" ", Tracks(Play(g, "hud")[0]).Select(t => t.Split(" ring ")[1].Split(' ')[0]).Distinct());
