@@ -224,16 +224,16 @@ public static class Scene
 		Label("lbl_boosterOffer", boosterPanel.transform, "2X FLIP COINS");
 		Btn("btn_TakeBooster", boosterPanel.transform, () => boosters.Take_Click(0));
 		Btn("btn_NoThanksBooster", boosterPanel.transform, () => boosters.NoThanks_Click(0));
-		boosters.boosters = new[] { new Booster_Manager.BOOSTER { name = "2X FLIP COINS", time = 60f, otherObjects = new[] { boosterPanel }, lbl_timer = Label("lbl_boosterTimer", top) } };
+		boosters.boosters = new[] { new Booster_Manager.BOOSTER { time = 60f, otherObjects = new[] { boosterPanel }, lbl_timer = Label("lbl_boosterTimer", top) } };
 
 		// ---------- world ----------
 		var themes = Add<ThemeManager>("ThemeManager");
 		Material pathMat = Mat("path_grey");
 		themes.themes = new[]
 		{
-			new ThemeManager.THEME { name = "day", fogColor = RDGlobal.HexToColor("9ED8F0FF"), fogEndDistance = 230f, pathMaterial = pathMat, pathColor = RDGlobal.HexToColor("808080FF") },
-			new ThemeManager.THEME { name = "dusk", fogColor = RDGlobal.HexToColor("F0A070FF"), fogEndDistance = 200f, pathMaterial = pathMat, pathColor = RDGlobal.HexToColor("806050FF") },
-			new ThemeManager.THEME { name = "night", fogColor = RDGlobal.HexToColor("202040FF"), fogEndDistance = 160f, pathMaterial = pathMat, pathColor = RDGlobal.HexToColor("404060FF") },
+			new ThemeManager.THEME { name = "day", fogColor = RDGlobal.HexToColor("9ED8F0FF"), fogEndDistance = 230f },
+			new ThemeManager.THEME { name = "dusk", fogColor = RDGlobal.HexToColor("F0A070FF"), fogEndDistance = 200f },
+			new ThemeManager.THEME { name = "night", fogColor = RDGlobal.HexToColor("202040FF"), fogEndDistance = 160f },
 		};
 
 		var pathManager = Add<Path_Manager>("Path_Manager");

@@ -13,7 +13,6 @@ public class Booster_Manager : MonoBehaviour
 	[System.Serializable]
 	public class BOOSTER
 	{
-		public string name;
 		public float time = 60f;
 		public bool isTicking;
 		public float timeLeft;

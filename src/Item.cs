@@ -52,7 +52,6 @@ public class Item : MonoBehaviour
 		WriteData();
 		on_XML_Update();
 		Doozy_Manager.instance.mainMenu.rd_UpgradeTutorial.CustomDisable();
-		Custom_FB.instance.Log_Event("Upgrade_" + itemType.ToString());
 	}
 
 	public void WriteData()

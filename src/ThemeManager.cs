@@ -13,8 +13,6 @@ public class ThemeManager : MonoBehaviour
 		public string name;
 		public Color fogColor;
 		public float fogEndDistance = 230f;
-		public Material pathMaterial;
-		public Color pathColor;
 	}
 
 	public THEME[] themes;
@@ -31,7 +29,6 @@ public class ThemeManager : MonoBehaviour
 		if (isInitial && index == currentTheme)
 			return;
 		currentTheme = index;
-		themes[currentTheme].pathMaterial.color = themes[currentTheme].pathColor;
 		SetFog();
 	}
 

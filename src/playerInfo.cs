@@ -23,5 +23,4 @@ public class playerInfo : MonoBehaviour
 	public float player_Distance;
 	public float player_Finish_Time;
 	public int player_Rank;
-	public string player_Name;
 }
