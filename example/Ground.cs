@@ -1,7 +1,7 @@
-// The host's ground: a flat track at y = 0 that every car body rests on. It sends the trigger
-// messages Unity's physics would: ground contact to a car's detectors, the roof sensor's contact
-// when a car lands upside down, and pickups. AI cars take the track's ramps; the player leaves the
-// ground when "air" is typed.
+// The host's ground: the placed track parts, flat at y = 0 from each part to its lastNode, that the
+// car bodies rest on; past them a car falls. It sends the trigger messages Unity's physics would:
+// ground contact to a car's detectors, the roof sensor's contact when a car lands upside down, and
+// pickups. AI cars take the track's ramps; the player leaves the ground when "air" is typed.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -44,6 +44,12 @@ public static class Ground
 		return t != null ? t.gameObject : null;
 	}
 
+	// A placed part whose setup is shown lies under x.
+	static bool OnTrack(float x)
+	{
+		return Path_Manager.instance.parts.Any(p => p.startTrigger.gameObject.activeSelf && p.mainSetup.gameObject.activeInHierarchy && x >= p.transform.position.x && x <= p.lastNode.position.x);
+	}
+
 	static void Step()
 	{
 		foreach (Body b in bodies)
@@ -52,10 +58,10 @@ public static class Ground
 			Vector3 p = b.rb.transform.position;
 			if (b.inAir)
 			{
-				if (p.y <= 0f && b.rb.velocity.y <= 0f) Touchdown(b, false);
+				if (p.y <= 0f && p.y > -1f && b.rb.velocity.y <= 0f && OnTrack(p.x)) Touchdown(b, false);
 				continue;
 			}
-			if (p.y > 0.05f) { Leave(b); continue; }
+			if (p.y > 0.05f || !OnTrack(p.x)) { Leave(b); continue; }
 			if (b.onRoof != Mathf.Abs(Mathf.DeltaAngle(0f, b.rb.transform.eulerAngles.z)) > 90f)
 			{
 				Leave(b);

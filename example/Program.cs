@@ -20,10 +20,11 @@ public static class Program
 		string prefs = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs";
 		string xml = Path.Combine(AppContext.BaseDirectory, "Constants.xml");
 		var lanes = Path_Manager.LANETYPE.MULTI;
-		bool editor = false;
+		bool editor = false, testMode = false;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--editor") { editor = true; continue; }
+			if (args[i] == "--test-mode") { testMode = true; continue; }
 			if (i + 1 >= args.Length) break;
 			if (args[i] == "--prefs") prefs = args[++i];
 			else if (args[i] == "--xml") xml = args[++i];
@@ -32,14 +33,10 @@ public static class Program
 		}
 		PlayerPrefs.FilePath = prefs;
 		AudioSource.onPlay = (source, clip) => Console.WriteLine("sound " + (clip != null ? clip.name : source.name) + " pitch " + source.pitch.ToString("0.00"));
-		Scene.Build(xml, lanes);
+		Scene.Build(xml, lanes, testMode);
 		Ground.Setup();
-		if (!editor)
-		{
-			Engine.Load();
-			Run(0.1f);
-		}
-		Console.WriteLine(editor ? "editing the scene" : "ready");
+		if (editor) Console.WriteLine("editing the scene");
+		else Play();
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
@@ -51,6 +48,13 @@ public static class Program
 			catch (Exception e) { Console.WriteLine("EXCEPTION in command " + line + ": " + e); }
 		}
 		return 0;
+	}
+
+	static void Play()
+	{
+		Engine.Load();
+		Run(0.1f);
+		Console.WriteLine("ready");
 	}
 
 	static void Run(float seconds)
@@ -80,6 +84,7 @@ public static class Program
 			case "hours": Hours(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 			case "show": Hud.Show(Find(arg)); break;
 			case "button": Press(arg); break;
+			case "play": if (!Application.isPlaying) Play(); break;
 			default: Console.WriteLine("unknown command " + cmd); break;
 		}
 		Run(FrameTime);

@@ -86,7 +86,7 @@ public static class Scene
 		}
 	}
 
-	public static void Build(string xmlPath, Path_Manager.LANETYPE lanes)
+	public static void Build(string xmlPath, Path_Manager.LANETYPE lanes, bool testMode)
 	{
 		GameObject prefabs = Go("Prefabs", null, false);
 		GameObject flipEffect = Go("FlipEffect", prefabs.transform);
@@ -238,6 +238,7 @@ public static class Scene
 
 		var pathManager = Add<Path_Manager>("Path_Manager");
 		pathManager.laneType = lanes;
+		pathManager.isTestMode = testMode;
 		pathManager.startPoint = Go("PathStart", null).transform;
 		pathManager.startPoint.position = new Vector3(-50f, 0f, 0f);
 		Material white = Mat("path_white");

@@ -1,41 +1,33 @@
 using UnityEngine;
 
 /// <summary>
-/// Places the next city part of every shown city each time the car has driven placeInterval
-/// further.
+/// Places the next city part of every shown city once the car comes within aheadDistance of the
+/// last part placed there, so the city keeps pace with the car.
 /// </summary>
 public class BuildingGenerator : MonoBehaviour
 {
 	public static BuildingGenerator instance;
 
-	public float placeInterval = 100f;
-	float nextPlaceX;
+	public float aheadDistance = 120f;
 
 	void Awake()
 	{
 		instance = this;
 	}
 
-	void Start()
-	{
-		ResetBuilding();
-	}
-
+	// Nothing is kept here to reset: the next part is due by the city's last part, which
+	// CityGenerator.ResetAll_City lays again from the start.
 	public void ResetBuilding()
 	{
-		nextPlaceX = Car.instance.transform.position.x + placeInterval;
 	}
 
 	void Update()
 	{
-		while (Car.instance.transform.position.x >= nextPlaceX)
+		foreach (City city in CityGenerator.instance.Cities)
 		{
-			nextPlaceX += placeInterval;
-			foreach (City city in CityGenerator.instance.Cities)
-			{
-				if (city.gameObject.activeInHierarchy)
-					city.Place_City();
-			}
+			Transform last = city.cityPart[(city.cityPartIndex + city.cityPart.Length - 1) % city.cityPart.Length].transform;
+			if (city.gameObject.activeInHierarchy && last.position.x < Car.instance.transform.position.x + aheadDistance)
+				city.Place_City();
 		}
 	}
 }

@@ -29,8 +29,8 @@ public class Item : MonoBehaviour
 		totalUpgradeCounter += level;
 	}
 
-	// Cost = UPGRADE_COST_BASE * UPGRADE_COST_FACTOR^level, rounded: base 50 and factor 1.5 give 50,
-	// 75, 113 ...
+	// Cost = UPGRADE_COST_BASE * UPGRADE_COST_FACTOR^level, rounded half to even: base 50 and factor
+	// 1.5 give 50, 75, 112 ...
 	public void on_XML_Update()
 	{
 		currentCost = Mathf.Round(XML_CONSTANTS.instance.VARIABLE.UPGRADE_COST_BASE * Mathf.Pow(XML_CONSTANTS.instance.VARIABLE.UPGRADE_COST_FACTOR, level));

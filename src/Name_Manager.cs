@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
 
@@ -24,7 +25,7 @@ public class Name_Manager : MonoBehaviour
 	// Distinct names: each label takes a random one of those not yet used this time.
 	public void ResetGame()
 	{
-		System.Collections.Generic.List<string> pool = new System.Collections.Generic.List<string>(names);
+		List<string> pool = new List<string>(names);
 		for (int i = 0; i < lbl_names.Length && pool.Count > 0; i++)
 		{
 			int pick = Random.Range(0, pool.Count);

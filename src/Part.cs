@@ -584,10 +584,8 @@ public class Part : MonoBehaviour
             {
                 mainSetup.gameObject.SetActive(false);
             }
-
-            // Outside normal mode the part is never marked available again.
-            isAvaialbe = true;
         }
+        isAvaialbe = true;
         startTrigger.gameObject.SetActive(false);
 
     }

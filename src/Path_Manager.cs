@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Lays the track: parts end to end from the start point, each at the previous part's lastNode,
-/// placed ahead of the car and taken back once far behind. Every boosterEvery-th part gets its
-/// boost pads. Lanes and the path look follow the game mode and the selected vehicle.
+/// placed ahead of the car (online, of the leading racer) and taken back once far behind it (online,
+/// behind the last racer). Every boosterEvery-th part gets its boost pads. Lanes and the path look
+/// follow the game mode and the selected vehicle.
 /// </summary>
 public class Path_Manager : MonoBehaviour
 {
@@ -52,31 +53,47 @@ public class Path_Manager : MonoBehaviour
 
 	void Update()
 	{
-		float carX = Car.instance.transform.position.x;
-		while (placed.Count == 0 || placed[placed.Count - 1].lastNode.position.x < carX + aheadDistance)
+		float front = Car.instance.transform.position.x;
+		float back = front;
+		if (Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.MULTI_PLAYER)
 		{
-			PlaceNext();
+			foreach (playerInfo racer in AI_Manager.instance.playersInfo)
+			{
+				front = Mathf.Max(front, racer.transform.position.x);
+				back = Mathf.Min(back, racer.transform.position.x);
+			}
 		}
-		while (placed.Count > 1 && placed[0].lastNode.position.x < carX - behindDistance)
+		Lay(front, back);
+	}
+
+	// Takes back the parts far behind the last racer, then places parts ahead of the leading one.
+	void Lay(float front, float back)
+	{
+		while (placed.Count > 1 && placed[0].lastNode.position.x < back - behindDistance)
 		{
 			placed[0].OnDePlaced();
 			placed.RemoveAt(0);
 		}
+		while (placed.Count == 0 || placed[placed.Count - 1].lastNode.position.x < front + aheadDistance)
+		{
+			PlaceNext();
+		}
 	}
 
+	// The track starts again at the start point, wherever the cars are.
 	public void ResetPath()
 	{
 		foreach (Part part in parts)
 		{
 			part.OnDePlaced();
-			part.isAvaialbe = true;
 		}
 		placed.Clear();
 		placedCount = 0;
-		Update();
+		Lay(startPoint.position.x, startPoint.position.x);
 	}
 
-	// A free part at random; when none is free the oldest placed part is taken back for it.
+	// A free part at random (in test mode the first part is parts[0], the one placed first in the
+	// editor); when none is free the oldest placed part is taken back for it.
 	void PlaceNext()
 	{
 		List<Part> free = new List<Part>();
@@ -88,7 +105,7 @@ public class Path_Manager : MonoBehaviour
 		Part part;
 		if (free.Count > 0)
 		{
-			part = free[Random.Range(0, free.Count)];
+			part = isTestMode && placed.Count == 0 ? parts[0] : free[Random.Range(0, free.Count)];
 		}
 		else
 		{

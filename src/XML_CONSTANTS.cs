@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Linq;
 using UnityEngine;
@@ -83,7 +84,7 @@ public class XML_CONSTANTS : MonoBehaviour
 			FieldInfo f = typeof(VARIABLES).GetField((string)e.Attribute("NAME"));
 			f.SetValue(VARIABLE, System.Convert.ChangeType((string)e.Attribute("VALUE"), f.FieldType, c));
 		}
-		System.Collections.Generic.List<CHARACTER> list = new System.Collections.Generic.List<CHARACTER>();
+		List<CHARACTER> list = new List<CHARACTER>();
 		foreach (XElement e in root.Elements("CHARACTER"))
 		{
 			CHARACTER ch = new CHARACTER();

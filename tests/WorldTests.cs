@@ -29,6 +29,27 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void After_a_crash_far_along_the_next_run_starts_on_the_track()
+	{
+		using Game game = Player("currentLevel", "9");
+		string[] s = Play(game, "click btn_NoThanksBooster|touch|wait 20|release|crash|wait 2.5|click btn_Collect|wait 4|hud|touch|wait 5|hud");
+		Assert.Equal(-50, Game.Value(Tracks(s[0])[0], " x "));
+		Assert.True(Game.Value(s[1], "engine x ") > 50, "the car drives");
+		Assert.Contains(" y 0.0 ", Line(s[1], "car "));
+		Assert.Contains(" grounded ", Line(s[1], "car "));
+	}
+
+	[Fact]
+	public void Online_every_racer_stays_on_the_track_to_the_finish_while_the_player_lags()
+	{
+		using Game game = Player("mode_game", "1", "currentLevel", "3");
+		string[] s = Play(game, "click btn_NoThanksBooster|touch|wait 8|release|wait 4|hud|wait 4|hud|wait 4|hud|wait 4|hud|wait 4|hud");
+		foreach (string screen in s)
+			Assert.All(screen.Split('\n').Where(l => l.StartsWith("ai ") || l.StartsWith("car ")), racer => Assert.True(Game.Value(racer, " y ") > -0.5f, "on the track: " + racer));
+		Assert.Equal(3, s.Last().Split('\n').Count(l => l.StartsWith("ai ") && l.EndsWith("LEVEL_FINISH")));
+	}
+
+	[Fact]
 	public void The_fire_ring_of_a_part_is_chosen_by_the_level_alone()
 	{
 		const string level = "7";
@@ -78,12 +99,18 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void City_parts_are_placed_ahead_as_the_car_advances_and_two_come_back_at_the_reset()
+	public void City_parts_keep_pace_with_the_car_and_two_come_back_at_the_reset()
 	{
-		using Game game = Player("mode_game", "1");
-		string[] s = Play(game, "click btn_NoThanksBooster|touch|wait 9|hud|release|wait 4|click btn_Collect|wait 3|hud");
-		Assert.Contains("city City_1 parts at 360 120 240 theme", s[0]);
-		Assert.Contains("city City_1 parts at 0 120 theme", s[1]);
+		using Game game = Player("mode_game", "1", "currentLevel", "10").Constant("FUEL_BASE", "300");
+		string[] s = Play(game, "click btn_NoThanksBooster|touch|wait 40|hud|wait 20|click btn_Collect|wait 3|hud|touch|wait 9|hud");
+		void AroundTheCar(string screen)
+		{
+			float[] parts = Line(screen, "city ").Split(" parts at ")[1].Split(" theme")[0].Split(' ').Select(float.Parse).ToArray();
+			Assert.InRange(Game.Value(screen, "engine x "), parts.Min(), parts.Max());
+		}
+		AroundTheCar(s[0]);
+		Assert.Contains(" parts at 0 120 theme", s[1]);
+		AroundTheCar(s[2]);
 	}
 
 	[Theory]
@@ -147,7 +174,8 @@ public class WorldTests
 		string normal = Edit("button Part_2 Switch to Roller Mode", "button Part_2 Switch to Normal Mode", "show Part_2/mainSetup");
 		Assert.Contains("    HoverMesh_0 at (0.00, 0.00, 0.00) HoverMesh\n      path at (0.00, 0.00, 0.00) MeshRenderer(path_grey)\n      rail at", normal);
 		Assert.Contains("RollerMesh (inactive)", normal);
-		Assert.Contains("Part_3 at (-50.00, 0.00, 0.00) Part", Edit("button Part_3 Place as First", "show Part_3"));
+		using (Game testMode = new Game().Option("--editor --test-mode"))
+			Assert.Contains("track Part_3 x -50 ", testMode.Play("button Part_3 Place as First", "play", "hud"));
 		Assert.Contains("HoverMesh_2 at", Edit("button Part_4 Assign Inspector", "show Part_4/mainSetup/Hover_Set"));
 		using Game online = Player("mode_game", "1");
 		Assert.Contains("city City_2 parts", Play(online, "button CityGenerator Change City|hud")[0]);
