@@ -162,7 +162,6 @@ public static class Program
 		int shown = Scene.shopItems.Count(i => i.activeSelf);
 		int at = Mathf.Clamp(Mathf.RoundToInt(-view.transform.localPosition.x / width) + cells, 0, shown - 1);
 		view.transform.localPosition = new Vector3(-at * width, 0f, 0f);
-		view.GetComponent<UIPanel>().clipOffset = new Vector2(at * width, 0f);
 		Console.WriteLine("scrolled to cell " + at);
 	}
 }

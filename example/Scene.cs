@@ -1,9 +1,9 @@
 // The game's scene as the .unity file would hold it: every object, component and inspector value
 // that the scripts look up, with blank placeholders for the art. Built once, then loaded.
-using System;
 using System.Collections.Generic;
 using System.IO;
 using DG.Tweening;
+using Dreamteck.Splines;
 using Doozy.Engine.UI;
 using TMPro;
 using UnityEngine;
@@ -415,8 +415,11 @@ public static class Scene
 		part.startTrigger = Go("startTrigger", partObj.transform).transform;
 		part.mainSetup = Go("mainSetup", partObj.transform).transform;
 		Transform setup = part.mainSetup;
-		foreach (Type t in new[] { typeof(Dreamteck.Splines.SplineComputer), typeof(Dreamteck.Splines.SplineMesh), typeof(Dreamteck.Splines.WaveformGenerator), typeof(Dreamteck.Splines.EdgeColliderGenerator), typeof(Dreamteck.Splines.Node) })
-			typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(t).Invoke(setup.gameObject, null);
+		setup.gameObject.AddComponent<SplineComputer>();
+		setup.gameObject.AddComponent<SplineMesh>();
+		setup.gameObject.AddComponent<WaveformGenerator>();
+		setup.gameObject.AddComponent<EdgeColliderGenerator>();
+		setup.gameObject.AddComponent<Node>();
 		var set = Add<Hover_Set>("Hover_Set", setup);
 		var lanes = new HoverMesh[Path_Manager.NUMBER_OF_LANES];
 		for (int j = 0; j < lanes.Length; j++)

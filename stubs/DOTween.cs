@@ -9,7 +9,6 @@ using TMPro;
 
 namespace DG.Tweening.Core
 {
-	public delegate T DOGetter<out T>();
 	public delegate void DOSetter<in T>(T value);
 }
 
@@ -199,35 +198,27 @@ namespace DG.Tweening
 		public static Tweener DOFade(this Material m, float end, float d) { return DOTween.Float(() => m.color.a, a => m.color.a = a, end, d); }
 	}
 
-	public enum DOTweenAnimationType { Move, LocalMove, Scale, Fade }
+	public enum DOTweenAnimationType { LocalMove, Fade }
 
 	/// <summary>A tween set up in the inspector on a target, played by the game through its DO methods.</summary>
 	public class DOTweenAnimation : MonoBehaviour
 	{
 		public DOTweenAnimationType animationType;
 		public Component target;
-		public float duration = 0.3f, delay, endValueFloat;
+		public float duration = 0.3f, endValueFloat;
 		public Vector3 endValueV3;
-		public Ease easeType = Ease.OutQuad;
 		public int loops = 1;
 		public LoopType loopType;
-		public bool isRelative, autoPlay;
 		Tween tween;
 
 		Tween Get()
 		{
 			if (tween != null) return tween;
 			Component c = target != null ? target : this;
-			Transform tr = c.transform;
-			switch (animationType)
-			{
-				case DOTweenAnimationType.Fade: tween = ((UnityEngine.UI.Graphic)c).DOFade(endValueFloat, duration); break;
-				case DOTweenAnimationType.Scale: tween = tr.DOScale(endValueV3, duration); break;
-				case DOTweenAnimationType.LocalMove: tween = tr.DOLocalMove(endValueV3, duration); break;
-				default: tween = tr.DOMove(endValueV3, duration); break;
-			}
-			tween.SetDelay(delay).SetEase(easeType).SetLoops(loops, loopType).SetRelative(isRelative).SetAutoKill(false);
-			tween.playing = autoPlay;
+			if (animationType == DOTweenAnimationType.Fade) tween = ((UnityEngine.UI.Graphic)c).DOFade(endValueFloat, duration);
+			else tween = c.transform.DOLocalMove(endValueV3, duration);
+			tween.SetLoops(loops, loopType).SetAutoKill(false);
+			tween.playing = false;
 			return tween;
 		}
 

@@ -38,9 +38,7 @@ namespace UnityEngine
 		internal readonly List<Component> comps = new List<Component>();
 		internal bool active = true;
 		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; private set; }
-		public GameObject() : this("GameObject") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -48,7 +46,6 @@ namespace UnityEngine
 			Attach(transform);
 			Engine.objects.Add(this);
 		}
-		public GameObject(string name, Transform parent) : this(name) { transform.SetParent(parent); }
 		internal void Attach(Component c) { c.gameObject = this; comps.Add(c); }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
@@ -97,7 +94,6 @@ namespace UnityEngine
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		internal virtual bool IsOn { get { return true; } }
-		public bool CompareTag(string t) { return gameObject.CompareTag(t); }
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) where T : class { return gameObject.GetComponentInChildren<T>(includeInactive); }
@@ -338,7 +334,7 @@ namespace UnityEngine
 			var made = new List<Component>();
 			foreach (GameObject src in Tree(root, true).ToArray())
 			{
-				var copy = new GameObject(src == root ? src.name + "(Clone)" : src.name) { tag = src.tag, layer = src.layer, active = src.active };
+				var copy = new GameObject(src == root ? src.name + "(Clone)" : src.name) { tag = src.tag, active = src.active };
 				map[src] = copy;
 				map[src.transform] = copy.transform;
 				copy.transform.localPosition = src.transform.localPosition;

@@ -17,10 +17,10 @@ public static class MNP
 public class MNPopup
 {
 	public static readonly List<MNPopup> shown = new List<MNPopup>();
-	public readonly string title, message;
+	public readonly string title;
 	public readonly List<KeyValuePair<string, Action>> actions = new List<KeyValuePair<string, Action>>();
 	Action dismissed;
-	public MNPopup(string title, string message) { this.title = title; this.message = message; }
+	public MNPopup(string title, string message) { this.title = title; }
 	public MNPopup AddAction(string name, Action a) { actions.Add(new KeyValuePair<string, Action>(name, a)); return this; }
 	public MNPopup AddDismissListener(Action a) { dismissed = a; return this; }
 	public void Show() { shown.Add(this); }
@@ -34,11 +34,11 @@ public class MNPopup
 
 public static class LocalNotification
 {
-	public class Scheduled { public int id; public long delayMs; public string title, message; }
+	public class Scheduled { public int id; public long delayMs; public string message; }
 	public static readonly List<Scheduled> scheduled = new List<Scheduled>();
 	public static void SendNotification(int id, long delayMs, string title, string message, Color32 bgColor, bool sound, bool vibrate, bool lights, string bigIcon, string soundName, string channel)
 	{
-		scheduled.Add(new Scheduled { id = id, delayMs = delayMs, title = title, message = message });
+		scheduled.Add(new Scheduled { id = id, delayMs = delayMs, message = message });
 	}
 	public static void CancelNotification(int id) { scheduled.RemoveAll(s => s.id == id); }
 	public static void ClearNotifications() { scheduled.Clear(); }

@@ -17,9 +17,7 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return a * d; }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ")"; }
@@ -36,10 +34,7 @@ namespace UnityEngine
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
-		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Vector3 v && this == v; }
@@ -85,7 +80,6 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
@@ -148,8 +142,8 @@ namespace UnityEngine
 			rotation += angularVelocity * dt;
 			Sync();
 		}
-		/// <summary>Writes the body's place and angle to its transform (the host calls it after moving a body).</summary>
-		public void Sync()
+		// Writes the body's place and angle to its transform.
+		void Sync()
 		{
 			Vector3 e = transform.eulerAngles;
 			transform.position = written;
@@ -178,14 +172,12 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material sharedMaterial;
 		Material[] own;
-		public Material[] sharedMaterials = new Material[0];
 		/// <summary>This renderer's own copies of its materials, made on first use as Unity does.</summary>
 		public Material[] materials
 		{
-			get { return own ?? (own = (sharedMaterials.Length > 0 ? sharedMaterials : sharedMaterial != null ? new[] { sharedMaterial } : new Material[0]).Select(m => new Material(m)).ToArray()); }
+			get { return own ?? (own = sharedMaterial != null ? new[] { new Material(sharedMaterial) } : new Material[0]); }
 		}
 		public Material material { get { return materials.FirstOrDefault(); } }
 	}
@@ -210,7 +202,6 @@ namespace UnityEngine
 		/// <summary>What was played last, for the host to show.</summary>
 		public static Action<AudioSource, AudioClip> onPlay;
 		public void Play() { isPlaying = true; onPlay?.Invoke(this, clip); }
-		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip c) { onPlay?.Invoke(this, c); }
 	}
 
