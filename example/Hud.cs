@@ -58,7 +58,7 @@ public static class Hud
 		if (Game_Manager.instance.mode_game == Game_Manager._GAMEMODE.MULTI_PLAYER)
 			Console.WriteLine("race player rank " + car.infoPlayer.player_Rank + " " + car.infoPlayer.statusGame + " tries " + AI_Manager.instance.tryCount + " lanes " + Path_Manager.instance.laneType);
 		foreach (Car_AI ai in Scene.aiCars.Where(a => a.gameObject.activeInHierarchy))
-			Console.WriteLine("ai " + ai.AI_Index + " " + ai.vehicles.ai_Char_Type  + " x " + ai.transform.position.x.ToString("0.0") + " y " + ai.transform.position.y.ToString("0.0") + " angle " + ai.transform.eulerAngles.z.ToString("0")  + " z " + ai.transform.position.z.ToString("0.0") + " flips " + ai.flipEffectParent.childCount + " rank " + ai.infoPlayer.player_Rank + " " + ai.infoPlayer.statusGame);
+			Console.WriteLine("ai " + ai.AI_Index + " " + ai.vehicles.ai_Char_Type  + " x " + ai.transform.position.x.ToString("0.0") + " y " + ai.transform.position.y.ToString("0.0") + " angle " + ai.transform.eulerAngles.z.ToString("0")  + " z " + ai.transform.position.z.ToString("0.0") + " flips " + ai.flipEffectParent.childCount + " time " + ai.infoPlayer.player_Finish_Time.ToString("0.00") + " rank " + ai.infoPlayer.player_Rank + " " + ai.infoPlayer.statusGame);
 		Console.WriteLine("---");
 	}
 

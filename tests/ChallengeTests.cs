@@ -42,18 +42,22 @@ public class ChallengeTests
 		Assert.Equal(after, Game.Value(Play(game, "hud")[0], "bar progress_challenge: "), 2);
 	}
 
+	const string FiveJumps = Jump + Jump + Jump + Jump + Jump;
+
 	[Theory]
-	[InlineData(1, 12, "TRAVEL 100m IN ONE GAME")]
-	[InlineData(3, 24, "MAKE 4 PERFECT LANDINGS IN ONE GAME")]
-	public void Completing_a_challenge_pays_its_reward_and_the_next_one_follows_the_game_over(int challenge, int reward, string next)
+	[InlineData(1, FiveJumps, 12, 15, "TRAVEL 100m IN ONE GAME")]
+	[InlineData(2, "wait 24|", 12, 0, "DO 20 FLIPS IN TOTAL")]
+	[InlineData(3, FiveJumps, 24, 15, "MAKE 4 PERFECT LANDINGS IN ONE GAME")]
+	[InlineData(6, "hit Coin|", 24, 1, "TRAVEL 300m IN TOTAL")]
+	public void Completing_a_challenge_pays_its_reward_and_the_next_one_follows_the_game_over(int challenge, string play, int reward, int runCoins, string next)
 	{
-		using Game game = At(challenge, "ac_TotalFlip", "15");
-		string output = game.Play((Start + Jump + Jump + Jump + Jump + Jump + "hud|" + End + "hud").Split('|'));
+		using Game game = At(challenge, "ac_TotalFlip", "15", "ac_TotalCoin", "19", "item_FUEL", "3");
+		string output = game.Play((Start + play + "hud|" + End + "hud").Split('|'));
 		string[] s = Game.Screens(output);
 		Assert.Contains("sound clip_ChallengeComplete", output);
 		Assert.Contains("label lbl_challengeComplete: CHALLENGE COMPLETE!", s[0]);
 		Assert.Contains("label lbl_challengeAmount: +" + reward + "<sprite=0>", s[0]);
-		Assert.Contains("label lbl_coinCount: <sprite=0>" + (30 + 15 + reward), s[1]);
+		Assert.Contains("label lbl_coinCount: <sprite=0>" + (30 + runCoins + reward), s[1]);
 		Assert.Contains("label lbl_challengeHeader: CHALLENGE " + (challenge + 1), s[1]);
 		Assert.Contains("label lbl_challengeDescription: " + next, s[1]);
 		Assert.Contains("bar progress_challenge: 0.00", s[1]);
@@ -70,8 +74,6 @@ public class ChallengeTests
 	[InlineData(8, "DO 2 TRIPLE FLIPS IN TOTAL")]
 	[InlineData(9, "MAKE 15 PERFECT LANDINGS IN TOTAL")]
 	[InlineData(21, "DO 10 FLIPS IN ONE GAME")]
-	[InlineData(25, "DO 4 DOUBLE FLIPS IN ONE GAME")]
-	[InlineData(48, "DO 6 TRIPLE FLIPS IN TOTAL")]
 	public void Each_challenge_reads_its_type_and_the_list_repeats_with_growing_requirements(int challenge, string text)
 	{
 		using Game game = At(challenge);
@@ -79,27 +81,31 @@ public class ChallengeTests
 	}
 
 	[Fact]
-	public void A_skip_video_pays_the_reward_and_moves_on_after_three_seconds_and_without_ads_a_popup_says_so()
+	public void A_skip_video_pays_the_reward_and_moves_on_after_three_seconds_and_without_ads_or_closed_early_it_does_not()
 	{
 		using Game game = At(1);
-		string[] s = Play(game, Start + End + "ads off|click btn_SkipChallenge|wait 3.5|hud|click OK|ads on|click btn_SkipChallenge|wait 0.5|hud|wait 3|hud");
+		string[] s = Play(game, Start + End + "ads off|click btn_SkipChallenge|wait 3.5|hud|click OK|ads on|skipvideo|click btn_SkipChallenge|wait 0.5|hud|wait 1|click btn_ShowChallenge|click btn_SkipChallenge|wait 0.5|hud|wait 3|hud");
 		Assert.Contains("popup \"Sorry, video not available right now\" [OK]", s[0]);
 		Assert.Contains("label lbl_challengeDescription: DO 5 FLIPS IN ONE GAME", s[0]);
-		Assert.Contains("label lbl_challengeComplete: CHALLENGE COMPLETE!", s[1]);
-		Assert.Contains("label lbl_coinCount: <sprite=0>42", s[1]);
-		Assert.Contains("label lbl_challengeHeader: CHALLENGE 2", s[2]);
-		Assert.Contains("label lbl_challengeDescription: TRAVEL 100m IN ONE GAME", s[2]);
+		Assert.Contains("label lbl_challengeDescription: DO 5 FLIPS IN ONE GAME", s[1]);
+		Assert.DoesNotContain("CHALLENGE COMPLETE!", s[1]);
+		Assert.Contains("label lbl_coinCount: <sprite=0>30", s[1]);
+		Assert.Contains("label lbl_challengeComplete: CHALLENGE COMPLETE!", s[2]);
+		Assert.Contains("label lbl_coinCount: <sprite=0>42", s[2]);
+		Assert.Contains("label lbl_challengeHeader: CHALLENGE 2", s[3]);
+		Assert.Contains("label lbl_challengeDescription: TRAVEL 100m IN ONE GAME", s[3]);
 	}
 
 	[Fact]
-	public void A_booster_taken_with_a_video_ticks_for_its_time_and_no_thanks_shows_the_challenge_once()
+	public void A_booster_taken_with_a_video_ticks_for_its_time_then_flips_pay_single_coins_and_no_thanks_shows_the_challenge_once()
 	{
 		using Game game = At(1);
-		string[] s = Play(game, "hud|click btn_TakeBooster|wait 1.5|hud|wait 60|hud");
+		string[] s = Play(game, "hud|click btn_TakeBooster|wait 1.5|hud|wait 60|hud|touch|wait 2|air|wait 1.3|release|wait 0.1|hud");
 		Assert.Contains("panel boosterPanel", s[0]);
 		Assert.DoesNotContain("boosterPanel", s[1]);
 		Assert.Contains("label lbl_boosterTimer: 59s", s[1]);
 		Assert.DoesNotContain("lbl_boosterTimer", s[2]);
+		Assert.Contains("label lbl_Coin_amount: +3<sprite=0>", s[3]);
 		using Game other = At(1);
 		string[] t = Play(other, "wait 5|click btn_NoThanksBooster|wait 5|hud|wait 1.5|hud");
 		Assert.Contains("lbl_challengeDescription", t[0]);

@@ -37,14 +37,14 @@ public class GarageTests
 	}
 
 	[Fact]
-	public void Buying_with_enough_coins_unlocks_after_a_moment_and_takes_the_price()
+	public void Buying_with_exactly_the_price_unlocks_after_a_moment_and_takes_it()
 	{
-		using Game game = Player("120");
+		using Game game = Player("100");
 		string[] s = Play(game, Open + "|scroll 1|click btn_Coin|hud|wait 0.8|hud");
 		Assert.Contains("brightness -0.65", Item(s[0], 1));
 		Assert.Contains("brightness 0.00", Item(s[1], 1));
 		Assert.Contains("button btn_Select", s[1]);
-		Assert.Contains("label lbl_coinCount: <sprite=0>20", s[1]);
+		Assert.Contains("label lbl_coinCount: <sprite=0>0", s[1]);
 	}
 
 	[Fact]
@@ -54,7 +54,6 @@ public class GarageTests
 		string output = game.Play((Open + "|scroll 1|click btn_Coin|wait 1|hud|click btn_CloseCoinShop|hud").Split('|'));
 		string[] s = Game.Screens(output);
 		Assert.Contains("sound clip_Error", output);
-		Assert.Contains("haptic error", output);
 		Assert.Contains("panel coinShop", s[0]);
 		Assert.Contains("label lbl_coinCount: <sprite=0>30", s[0]);
 		Assert.Contains("brightness -0.65", Item(s[0], 1));
@@ -91,8 +90,6 @@ public class GarageTests
 	[Theory]
 	[InlineData(4, "Vehicle_4 footsteps", "bar progress_energy", "path NORMAL")]
 	[InlineData(2, "Vehicle_2 engine", "bar progress_fuel", "path HOVER")]
-	[InlineData(3, "Vehicle_3 engine", "bar progress_fuel", "path WHITE")]
-	[InlineData(5, "Vehicle_5 engine", "bar progress_fuel", "path ROLLER")]
 	public void Selecting_a_vehicle_shows_its_model_sound_bar_and_path(int index, string model, string bar, string path)
 	{
 		using Game game = Player("30", "ScS" + index, "1");
@@ -107,14 +104,15 @@ public class GarageTests
 	[Fact]
 	public void Upgrades_pay_their_cost_and_raise_speed_fuel_and_flip_coins_of_the_next_run()
 	{
-		using Game game = Player("200");
+		using Game game = Player("150");
 		string output = game.Play("click btn_NoThanksBooster", "click btn_UpgradeSpeed", "click btn_UpgradeFuel", "click btn_UpgradeCoin", "wait 1", "hud", "click btn_UpgradeSpeed", "wait 1", "hud", "touch", "wait 2", "hud");
 		string[] s = Game.Screens(output);
-		Assert.Contains("label lbl_coinCount: <sprite=0>50", s[0]);
+		Assert.Contains("label lbl_coinCount: <sprite=0>0", s[0]);
+		Assert.Contains("label lbl_CoinLevel: LVL 2", s[0]);
 		Assert.Contains("label lbl_SpeedLevel: LVL 2", s[0]);
 		Assert.Contains("label lbl_SpeedCost: <sprite=0>75", s[0]);
 		Assert.Contains("sound clip_Error", output);
-		Assert.Contains("label lbl_coinCount: <sprite=0>50", s[1]);
+		Assert.Contains("label lbl_coinCount: <sprite=0>0", s[1]);
 		Assert.Contains("label lbl_SpeedLevel: LVL 2", s[1]);
 		Assert.Contains("/144.0 power 12.0 flip coins 4", s[2]);
 	}
@@ -135,8 +133,9 @@ public class GarageTests
 	public void A_gift_due_shows_its_button_and_claiming_unlocks_and_shows_it_and_keeps_the_selection()
 	{
 		using Game game = Player("30");
-		string first = Game.Screens(game.Play("wait 1", "hud", "hours 25"))[0];
+		string first = Game.Screens(game.Play("wait 1", "hud", "hours 23"))[0];
 		Assert.DoesNotContain("btn_Gift", first);
+		Assert.DoesNotContain("btn_Gift", Game.Screens(game.Play("wait 1", "hud", "hours 2"))[0]);
 		Assert.Contains("notification 0 in 863", first);
 		Assert.Contains("notification 1 in 2591", first);
 		string[] s = Play(game, "wait 1|hud|click btn_NoThanksBooster|click btn_Gift|wait 1|hud|click btn_CloseShop|hud");

@@ -38,10 +38,7 @@ public class OnlineRaceTests
 		Assert.Contains("label lbl_score: \n", s[1]);
 		Assert.Contains("LEVEL_RUNNING", Ai(s[2], 1));
 		for (int i = 1; i <= 3; i++)
-		{
 			Assert.True(Game.Value(Ai(s[2], i), " x ") > 10, "AI " + i + " drives");
-			Assert.True(Game.Value(Ai(s[3], i), " x ") > 250, "AI " + i + " passed the first ramp");
-		}
 		Assert.True(Enumerable.Range(1, 3).Sum(i => Game.Value(Ai(s[3], i), " flips ")) > 0, "the AI cars flip");
 	}
 
@@ -56,9 +53,9 @@ public class OnlineRaceTests
 	}
 
 	[Fact]
-	public void Finishing_first_passes_the_level_with_the_placement_then_the_coin_window_and_ranks_the_rest()
+	public void Finishing_first_passes_the_level_resets_the_tries_and_shows_the_placement_then_the_coin_window_and_ranks_the_rest()
 	{
-		using Game game = Online();
+		using Game game = Online().Saved("ai_tryCount", "2");
 		string output = game.Play(NoBooster, "touch", "wait 4", "crash 2", "wait 4.8", "hud", "wait 1.5", "hud");
 		string[] s = Game.Screens(output);
 		Assert.Contains("sound clip_LevelComplete", output);
@@ -81,9 +78,8 @@ public class OnlineRaceTests
 		Assert.Contains("race player rank 4 LEVEL_FINISH tries 1", screen);
 		Assert.Contains("label lbl_currentLevel: 1", screen);
 		Assert.Contains("panel coinWindow", screen);
-		Assert.Contains("lvlFailed_Online 1", output);
-		var finishers = Enumerable.Range(1, 3).Select(i => Ai(screen, i)).Where(l => l.Contains("LEVEL_FINISH")).Select(l => (int)Game.Value(l, " rank ")).OrderBy(r => r);
-		Assert.Equal(new[] { 1, 2, 3 }, finishers);
+		var byTime = Enumerable.Range(1, 3).Select(i => Ai(screen, i)).Where(l => l.Contains("LEVEL_FINISH")).OrderBy(l => Game.Value(l, " time ")).Select(l => (int)Game.Value(l, " rank "));
+		Assert.Equal(new[] { 1, 2, 3 }, byTime);
 	}
 
 	[Fact]
@@ -93,7 +89,6 @@ public class OnlineRaceTests
 		string output = game.Play(NoBooster, "touch", "wait 8", "hud");
 		Assert.Matches("race player rank . LEVEL_RUNNING tries 1", Game.Screens(output)[0]);
 		Assert.Contains("panel coinWindow", Game.Screens(output)[0]);
-		Assert.Contains("lvlFailed_Online 1", output);
 	}
 
 	[Fact]

@@ -29,7 +29,7 @@ public class SoloRunTests
 	}
 
 	[Fact]
-	public void Flips_pay_coins_and_a_flat_landing_after_a_flip_refills_fuel_with_rising_pitch()
+	public void Flips_pay_coins_and_a_flat_landing_after_a_flip_refills_fuel_up_to_the_full_tank_with_rising_pitch()
 	{
 		using Game game = Veteran();
 		string jump = "air\nwait 1.3\nrelease\nwait 0.1\nhud\nground\nwait 0.6\nhud\ntouch\nwait 0.5";
@@ -46,6 +46,11 @@ public class SoloRunTests
 		string[] b = Game.Screens(boosted.Play("click btn_TakeBooster", "touch", "wait 2", jump));
 		Assert.Contains("label lbl_Coin_amount: +6<sprite=0>", b[0]);
 		Assert.Contains("label lbl_coinCount: <sprite=0>36", b[1]);
+
+		using Game nearlyFull = Veteran().Constant("FUEL_DECREASE_FACTOR", "0.1");
+		string full = nearlyFull.Play(NoBooster, "touch", "wait 2", jump);
+		Assert.Contains("sound perfect", full);
+		Assert.Contains(" fuel 120.0/120.0 ", Game.Screens(full)[1]);
 	}
 
 	[Fact]
@@ -109,6 +114,24 @@ public class SoloRunTests
 		Assert.Contains("engine x 0.0 y 0.0 angle 0 speed 0.0", s[1]);
 		Assert.True(Game.Value(s[1], "camera (") < 1f, "the camera is back at the start");
 		Assert.DoesNotContain("panel", s[1]);
+	}
+
+	[Fact]
+	public void Letting_the_continue_offer_run_out_ends_the_run_in_the_coin_window()
+	{
+		using Game game = Veteran();
+		string[] s = Game.Screens(game.Play(NoBooster, "touch", "wait 6", "release", "crash", "wait 1.5", "hud", "wait 6", "hud"));
+		Assert.Contains("panel continuePanel", s[0]);
+		Assert.DoesNotContain("continuePanel", s[1]);
+		Assert.Contains("panel coinWindow", s[1]);
+	}
+
+	[Fact]
+	public void A_level_reached_in_a_run_is_still_the_level_after_the_game_over_and_a_relaunch()
+	{
+		using Game game = Veteran();
+		game.Play(NoBooster, "touch", "wait 8", "release", "crash", "wait 2", "click btn_NoThanks", "wait 2", "click btn_Collect", "wait 3");
+		Assert.Contains("label lbl_currentLevel: 2", Game.Screens(game.Play("hud"))[0]);
 	}
 
 	[Fact]

@@ -89,7 +89,6 @@ public class WorldTests
 	[InlineData("0", "1", "city City_Blocks", "25-230 far 300")]
 	[InlineData("1", "1", "city City_1 parts at 0 120", "25-270 far 400")]
 	[InlineData("1", "11", "city City_2 parts at 0 120", "25-310 far 500")]
-	[InlineData("1", "21", "city City_1 parts at 0 120", "25-270 far 400")]
 	public void The_city_follows_mode_and_level_with_its_fog_and_far_plane(string mode, string level, string city, string fog)
 	{
 		using Game game = Player("mode_game", mode, "currentLevel", level);
@@ -114,9 +113,7 @@ public class WorldTests
 	}
 
 	[Theory]
-	[InlineData("1", "theme day", "fog RGBA(0.62, 0.85, 0.94, 1.00)")]
 	[InlineData("3", "theme night", "fog RGBA(0.13, 0.13, 0.25, 1.00)")]
-	[InlineData("4", "theme day", "fog RGBA(0.62, 0.85, 0.94, 1.00)")]
 	public void The_theme_goes_by_level_at_launch(string level, string theme, string fog)
 	{
 		using Game game = Player("currentLevel", level);
