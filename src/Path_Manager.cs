@@ -3,9 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Lays the track: parts end to end from the start point, each at the previous part's lastNode,
-/// placed ahead of the car (online, of the leading racer) and taken back once far behind it (online,
-/// behind the last racer). Every boosterEvery-th part gets its boost pads. Lanes and the path look
-/// follow the game mode and the selected vehicle.
+/// placed ahead of the car (online, of the leading racer) and taken back once far behind it
+/// (online, behind the last racer). Every boosterEvery-th part gets its boost pads. Lanes and the
+/// path look follow the game mode and the selected vehicle.
 /// </summary>
 public class Path_Manager : MonoBehaviour
 {
