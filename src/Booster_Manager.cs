@@ -34,6 +34,11 @@ public class Booster_Manager : MonoBehaviour
 		Custom_Advertisment.a_onRewardVideoComplete += Sucessfull_video;
 	}
 
+	void OnDestroy()
+	{
+		Custom_Advertisment.a_onRewardVideoComplete -= Sucessfull_video;
+	}
+
 	void Start()
 	{
 		if (Tutorial_Manager.instance.isTutorialDone)

@@ -402,6 +402,7 @@ public class Car : MonoBehaviour
 		personAnim.onReset ();
 		current_Car_Trigger.OnStuck_Reset ();
 		// This resets the type so fuel-out detection can fire on the next run.
+		GameOverType endedType = gameOverType;
 		gameOverType = GameOverType.LEVEL_FINISH;
 		_levelEndDetector.transform.position = new Vector3(-5000f,0f,0f);
 		_levelEndObject.transform.position = new Vector3(-1000f,0f,0f);
@@ -449,7 +450,7 @@ public class Car : MonoBehaviour
 		Doozy_Manager.instance.cameras.mainCam.GetComponent<camFollow> ().ResetCamera ();
 		yield return new WaitForSeconds (FadeDuration);
         this._gameState = GAMESTATE.MAINMENU;
-		if(this.gameOverType == GameOverType.FALL)
+		if(endedType == GameOverType.FALL)
 		{
 			camParent_dt.DORewind ();
 		}
@@ -955,7 +956,7 @@ public class Car : MonoBehaviour
 					// The perfect check runs after PERFECT_CHECKTIME, and only if both ground
 					// detectors still touch. This means the car must stay flat, not just touch
 					// down.
-					DOTween.Sequence ().SetDelay (XML_CONSTANTS.instance.VARIABLE.PERFECT_CHECKTIME).SetAutoKill (false).Play ().OnComplete (() => {
+					DOTween.Sequence ().SetDelay (XML_CONSTANTS.instance.VARIABLE.PERFECT_CHECKTIME).SetAutoKill (true).Play ().OnComplete (() => {
 						if(this.gDetector_isFront && this.gDetector_isBack)
 						{
 							StartCoroutine (CheckPefectLanding ());

@@ -643,7 +643,7 @@ public class Car_AI : MonoBehaviour
 					}
 					// The perfect check is deferred so both detectors have time to settle after
 					// touchdown.
-					DOTween.Sequence().SetDelay(XML_CONSTANTS.instance.VARIABLE.PERFECT_CHECKTIME).Play().SetAutoKill(false)
+					DOTween.Sequence().SetDelay(XML_CONSTANTS.instance.VARIABLE.PERFECT_CHECKTIME).Play().SetAutoKill(true)
 						.OnComplete(() =>
 						{
 							if (gDetector_isFront && gDetector_isBack)

@@ -94,6 +94,12 @@ public class ChallengeManager : MonoBehaviour
         Custom_Advertisment.a_onRewardVideoInComplete += UnSuccessfull_video;
     }
 
+    private void OnDestroy()
+    {
+        Custom_Advertisment.a_onRewardVideoComplete -= Sucessfull_video;
+        Custom_Advertisment.a_onRewardVideoInComplete -= UnSuccessfull_video;
+    }
+
     private void Start()
     {
         isActive = true;

@@ -70,6 +70,12 @@ public class Characters_cls : MonoBehaviour
         currentSelected = ScurrentSelected;
     }
 
+    void OnDestroy()
+    {
+        XML_CONSTANTS.on_XML_Loaded -= on_XML_Update;
+        Custom_Advertisment.a_onRewardVideoComplete -= Sucessfull_video;
+    }
+
     // Characteristics XML Changed Event.
     private void on_XML_Update()
     {

@@ -34,6 +34,11 @@ public class Coin_Earn_Manager : MonoBehaviour
 		Custom_Advertisment.a_onRewardVideoComplete += Sucessfull_video;
 	}
 
+	void OnDestroy()
+	{
+		Custom_Advertisment.a_onRewardVideoComplete -= Sucessfull_video;
+	}
+
 	// The pivot swings across the multipliers, one every 0.25 s, while its window is open.
 	void Update()
 	{

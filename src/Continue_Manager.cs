@@ -26,6 +26,11 @@ public class Continue_Manager : MonoBehaviour
 		Custom_Advertisment.a_onRewardVideoComplete += Sucessfull_video;
 	}
 
+	void OnDestroy()
+	{
+		Custom_Advertisment.a_onRewardVideoComplete -= Sucessfull_video;
+	}
+
 	// The game counter counts finished games, so with frequency 5 the fifth, tenth ... game over
 	// gets one free revive.
 	public void CheckFreeRevive()

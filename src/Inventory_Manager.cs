@@ -55,8 +55,12 @@ public class Inventory_Manager : MonoBehaviour
         WriteData();
         dispaly_coinCount = coinCount;
 
-        // The subscription is never removed, so a second instance would add a second handler.
         XML_CONSTANTS.on_XML_Loaded += on_XML_Update;
+    }
+
+    void OnDestroy()
+    {
+        XML_CONSTANTS.on_XML_Loaded -= on_XML_Update;
     }
 
 
@@ -319,15 +323,15 @@ public class Inventory_Manager : MonoBehaviour
 
         float icCoinValue = iCloud_Manager.instance.ReadKey_Float("coinCount");
 
-        // A cloud coin value of 30 or less becomes 30, and then replaces local coins
-        // unconditionally, even when local coins are higher.
+        // A cloud coin value of 30 or less becomes 30. Like the level, it is taken only if it is
+        // higher than the local coins.
         if (icCoinValue <= 30)
         {
             icCoinValue = 30;
         }
 
 
-        coinCount = icCoinValue;
+        coinCount = Mathf.Max(coinCount, icCoinValue);
 
         // Skips the cloud write for this one save so freshly loaded values aren't echoed back.
         // WriteData resets the flag.

@@ -143,15 +143,13 @@ public class Part : MonoBehaviour
             GetRefrences();
         }
 
-        // These two loops set the same state as roller mode; the loop after them turns hoverMR[1]
-        // back on, but lane 0 stays hidden.
         for (int i = 0; i < hoverSet.Length; i++)
         {
-            RDGlobal.CustomActive(hoverSet[i].sm_hoverMeshes[0].gameObject, false);
+            RDGlobal.CustomActive(hoverSet[i].sm_hoverMeshes[0].gameObject, true);
         }
         foreach (var item in rollerMeshObj)
         {
-            RDGlobal.CustomActive(item.gameObject, true);
+            RDGlobal.CustomActive(item.gameObject, false);
         }
         for (int i = 0; i < hoverSet.Length; i++)
         {

@@ -55,19 +55,17 @@ public class camFollow : MonoBehaviour
 			}
 		}else{
 			if (XFollow) {
-				// In local mode the offset mixes this camera's local position with the player's
-				// world position, while LateUpdate reads the player's local position.
-				Xdiff = this.transform.localPosition.x - Player.transform.position.x;
+				Xdiff = this.transform.localPosition.x - Player.transform.localPosition.x;
 				PrevX = localTranform.localPosition.x;
 			}
 				
 			if (YFollow) {
-				Ydiff = this.transform.localPosition.y - Player.transform.position.y;
+				Ydiff = this.transform.localPosition.y - Player.transform.localPosition.y;
 				PrevY = localTranform.localPosition.y;
 			}
 				
 			if (ZFollow) {
-				Zdiff = this.transform.localPosition.z - Player.transform.position.z;
+				Zdiff = this.transform.localPosition.z - Player.transform.localPosition.z;
 				PrevZ = localTranform.localPosition.z;
 			}
 		}

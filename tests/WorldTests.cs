@@ -74,7 +74,7 @@ public class WorldTests
 
 	[Theory]
 	[InlineData(0, "path NORMAL", "lanes 0 roller off rail on path_grey")]
-	[InlineData(2, "path HOVER", "lanes  roller on rail on path_grey")]
+	[InlineData(2, "path HOVER", "lanes 0 roller off rail on path_grey")]
 	[InlineData(3, "path WHITE", "lanes 0 roller off rail off path_white")]
 	[InlineData(5, "path ROLLER", "lanes  roller on rail on path_grey")]
 	public void The_path_takes_the_look_of_the_selected_vehicle(int vehicle, string path, string look)
@@ -166,8 +166,8 @@ public class WorldTests
 		Assert.Contains("mainSetup at (0.00, 0.00, 0.00) SplineComputer SplineMesh WaveformGenerator EdgeColliderGenerator Node\n", roller.Split("Update Lanes Count")[1]);
 		Assert.Contains("    HoverMesh_0 at", roller.Split("Update Lanes Count")[1]);
 		string hover = Edit("button Part_2 Switch to White Mode", "button Part_2 Switch to Hover Mode", "show Part_2/mainSetup");
-		Assert.Contains("HoverMesh_0 (inactive) at (0.00, 0.00, 0.00) HoverMesh\n      path at (0.00, 0.00, 0.00) MeshRenderer(path_grey)\n      rail at", hover);
-		Assert.Contains("  RollerMesh at", hover);
+		Assert.Contains("    HoverMesh_0 at (0.00, 0.00, 0.00) HoverMesh\n      path at (0.00, 0.00, 0.00) MeshRenderer(path_grey)\n      rail at", hover);
+		Assert.Contains("RollerMesh (inactive)", hover);
 		string normal = Edit("button Part_2 Switch to Roller Mode", "button Part_2 Switch to Normal Mode", "show Part_2/mainSetup");
 		Assert.Contains("    HoverMesh_0 at (0.00, 0.00, 0.00) HoverMesh\n      path at (0.00, 0.00, 0.00) MeshRenderer(path_grey)\n      rail at", normal);
 		Assert.Contains("RollerMesh (inactive)", normal);
