@@ -36,11 +36,11 @@ public class Car : MonoBehaviour
 	public Material _levelEndMaterial;
 	public Color _lvlEndDefaultColor;
 	public static float currentPitch = 0.45f;
-	[TitleAttribute("Movement Variables", "", TitleAlignments.Centered, true, true)]
+	[Title("Movement Variables", "", TitleAlignments.Centered)]
 	public float force_amount = 1f;
 	[ReadOnly]
 	public float final_Speed = 1f;
-	[TitleAttribute("Fuel Variables", "", TitleAlignments.Centered, true, true)]
+	[Title("Fuel Variables", "", TitleAlignments.Centered)]
 	[ReadOnly]
 	public float TotalFuel = 100f;
 	[ReadOnly]
@@ -49,7 +49,7 @@ public class Car : MonoBehaviour
 	public float PerfecFlipFuel = 15f;
 	[ReadOnly]
 	public float currentFuel = 100f;
-	[TitleAttribute("Other Variables", "", TitleAlignments.Centered, true, true)]
+	[Title("Other Variables", "", TitleAlignments.Centered)]
 	[ReadOnly]
 	public float final_Flip_Coin = 1f;
 	public static float autoRestartTime = 0.25f;

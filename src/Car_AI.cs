@@ -16,13 +16,13 @@ public class Car_AI : MonoBehaviour
     #region Public_Var
     
 	
-	[TitleAttribute("Movement Variables", "", TitleAlignments.Centered, true, true)]
+	[Title("Movement Variables", "", TitleAlignments.Centered)]
 	public float force_amount = 1;
     [ReadOnly]
     public float final_Speed = 1;
 	
 	
-	[TitleAttribute("Fuel Variables", "", TitleAlignments.Centered, true, true)]
+	[Title("Fuel Variables", "", TitleAlignments.Centered)]
 	[ReadOnly]
 	public float TotalFuel = 100;
     [ReadOnly]
@@ -57,7 +57,7 @@ public class Car_AI : MonoBehaviour
     private bool isAutoRestarted = true;
     #endregion
 
-    [TitleAttribute("Other Variables", "", TitleAlignments.Centered, true, true)]
+    [Title("Other Variables", "", TitleAlignments.Centered)]
     public bool isStartedAir;
     public bool isStartedAir_FirstTouch;
     public bool isStartedAir_FirstAuto;

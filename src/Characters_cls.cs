@@ -21,13 +21,13 @@ public class Characters_cls : MonoBehaviour
     private int[] ch_keys;
     public int[] ScS;
 
-    [Title("Window Values", null, TitleAlignments.Left, true, true)]
+    [Title("Window Values")]
     public UIScrollView shop_scrollView;
     public RD_Events character_RD;
 
     public Button shopRediectBtn;
     //< Video >
-    [Title("Video Button Values", null, TitleAlignments.Left, true, true)]
+    [Title("Video Button Values")]
     public GameObject req_Video_Btn;
     public GameObject req_Coin_Btn;
     public GameObject req_Level_Btn;
@@ -35,7 +35,7 @@ public class Characters_cls : MonoBehaviour
     public TextMeshProUGUI req_Coin_lbl;
     public TextMeshProUGUI req_Level_lbl;
     //< Select >
-    [Title("Select Button Values", null, TitleAlignments.Left, true, true)]
+    [Title("Select Button Values")]
     public GameObject select_Btn;
 
     private float CellWidth = 100f;

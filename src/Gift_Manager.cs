@@ -11,13 +11,13 @@ public class Gift_Manager : MonoBehaviour
 
 		public static Gift_Manager instance;
 
-		[TitleAttribute("UI Elements", "", TitleAlignments.Centered, true, true)]
+		[Title("UI Elements", "", TitleAlignments.Centered)]
 		public GameObject gift_Button;
 		public RD_Events rd_GiftButton;
 		public TextMeshProUGUI gift_Number;
 
 
-		[TitleAttribute("RETENTION_GIFT", "", TitleAlignments.Centered, true, true)]
+		[Title("RETENTION_GIFT", "", TitleAlignments.Centered)]
 		public RETENTION_GIFT[] retention_gift;
 
 		public static int currentGiftIndex;

@@ -15,16 +15,16 @@ public class Part : MonoBehaviour
     public Transform mainSetup;
     public Path_Manager pm;
     public Transform lastNode;
-    [TitleAttribute("Basic")]
+    [Title("Basic")]
     [HideInInspector]
     public bool isAvaialbe = true;
 
 
 
-    [TitleAttribute("Materials")]
+    [Title("Materials")]
     public Material grey_path_Mat;
     public Material white_path_Mat;
-    [TitleAttribute("Sets")]
+    [Title("Sets")]
     public Hover_Set[] hoverSet;
     [HideInInspector]
     public RollerMesh[] rollerMeshObj;
@@ -46,7 +46,7 @@ public class Part : MonoBehaviour
         pm.Editor_Place_Part(this);
     }
 
-    [TitleAttribute("Toogle Spline Scripts")]
+    [Title("Toogle Spline Scripts")]
     [Button("Enable Spline Scripts", ButtonSizes.Medium)]
     public void Enable_Spline_Scripts_Editor()
     {
@@ -114,7 +114,7 @@ public class Part : MonoBehaviour
     /// Roller mode hides lane 0 of every hover set and shows every roller mesh; other lanes keep
     /// their current state.
     /// </summary>
-    [TitleAttribute("Path Switch")]
+    [Title("Path Switch")]
     [Button("Switch to Roller Mode", ButtonSizes.Medium)]
     public void SwitchRollerMode()
     {
@@ -254,7 +254,7 @@ public class Part : MonoBehaviour
             fireRing_Parent.gameObject.SetActive(status);
         }
     }
-    [TitleAttribute("Multipath Script")]
+    [Title("Multipath Script")]
     [Button("Update Lanes Count", ButtonSizes.Medium)]
     public void Update_Lanes_Count()
     {
@@ -302,7 +302,7 @@ public class Part : MonoBehaviour
 
     }
 
-    [TitleAttribute("Other")]
+    [Title("Other")]
     [Button("Assign Inspector", ButtonSizes.Medium)]
     public void AssignInsepctor()
     {

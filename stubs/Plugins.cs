@@ -12,7 +12,7 @@ namespace Sirenix.OdinInspector
 	public class ReadOnlyAttribute : Attribute { }
 	public class TitleAttribute : Attribute
 	{
-		public TitleAttribute(string title, string subtitle = null, TitleAlignments alignment = TitleAlignments.Left, bool horizontalLine = true, bool bold = true) { }
+		public TitleAttribute(string title, string subtitle = null, TitleAlignments alignment = TitleAlignments.Left) { }
 	}
 	public class ButtonAttribute : Attribute
 	{
