@@ -312,7 +312,7 @@ public class Car : MonoBehaviour
 		Custom_Advertisment.isGamePlaying = false;
         this._gameState = GAMESTATE.NONE;
         rb.velocity = Vector2.zero;
-        global::Doozy_Manager.instance.DG_Animation.fuel_Alpha.DORewind();
+        Doozy_Manager.instance.DG_Animation.fuel_Alpha.DORewind();
 		Game_Manager.global_gameover_Counter++;
 		Game_Manager.instance.WriteData ();
 
@@ -769,7 +769,7 @@ public class Car : MonoBehaviour
 				isFlipDisabled = false;
 				current_Car_Trigger.bc.enabled = true;
 			});
-			localTransform.DOMove ((Vector2)new Vector2 (0f, 15f), autoRestartTime).SetRelative ().OnComplete (() => {
+			localTransform.DOMove (new Vector2 (0f, 15f), autoRestartTime).SetRelative ().OnComplete (() => {
 				rb.isKinematic = true;
 				rb.velocity = Vector2.zero;
 				current_Car_Trigger.OnStuck_Reset ();
@@ -788,7 +788,7 @@ public class Car : MonoBehaviour
 					rb.isKinematic = false;
 					current_Car_Trigger.bc.isTrigger = true;
 				}).SetDelay (autoRestartTime);
-				localTransform.DOMove ((Vector2)new Vector2 (0f, 5f), autoRestartTime).SetRelative ();
+				localTransform.DOMove (new Vector2 (0f, 5f), autoRestartTime).SetRelative ();
 			}
 			else
 			{
@@ -819,7 +819,7 @@ public class Car : MonoBehaviour
 				isFlipDisabled = false;
 				current_Car_Trigger.bc.enabled = true;
 			});
-			localTransform.DOMove ((Vector2)new Vector2 (0f, 10f), autoRestartTime).SetRelative ().OnComplete (() => {
+			localTransform.DOMove (new Vector2 (0f, 10f), autoRestartTime).SetRelative ().OnComplete (() => {
 				rb.isKinematic = true;
 				rb.velocity = Vector2.zero;
 				current_Car_Trigger.OnStuck_Reset ();
@@ -835,7 +835,7 @@ public class Car : MonoBehaviour
 					rb.isKinematic = false;
 					current_Car_Trigger.bc.isTrigger = true;
 				}).SetDelay (autoRestartTime);
-				localTransform.DOMove ((Vector2)new Vector2 (0f, 5f), autoRestartTime).SetRelative ();
+				localTransform.DOMove (new Vector2 (0f, 5f), autoRestartTime).SetRelative ();
 			}
 			else
 			{
@@ -866,8 +866,7 @@ public class Car : MonoBehaviour
 
 	void FixedUpdate()
 	{
-        Vector2 linearVelocity = this.rb.velocity;
-        Wheel.speed = linearVelocity.magnitude;
+        Wheel.speed = this.rb.velocity.magnitude;
         // Forces and torques use this fixed 0.013, not the real step. Changing fixedDeltaTime
         // therefore changes the force applied per second, while fuel drain stays step-independent.
         customDeltaTime = 0.013f;
@@ -1314,8 +1313,8 @@ public class Car : MonoBehaviour
 		CancelInvoke("AutoHideFlipBonus");
 		Invoke ("AutoHideFlipBonus", 1f);
 		
-		GameObject obj = Instantiate (flip_Effect) as GameObject;
-		GameObject obj_Confetti = Instantiate (flip_confetti) as GameObject;
+		GameObject obj = Instantiate (flip_Effect);
+		GameObject obj_Confetti = Instantiate (flip_confetti);
 		obj_Confetti.transform.position = transform.position;
 		obj.transform.position = transform.position;
 		obj.transform.parent = flipEffectParent.transform;
@@ -1447,7 +1446,7 @@ public class Car : MonoBehaviour
 			Car.coinPerfectCount = 0;
 		}
 		ChallengeManager.instance.UpdateCoins (1);
-		GameObject obj = Instantiate (coinParticle) as GameObject;
+		GameObject obj = Instantiate (coinParticle);
 		CustomHaptic.instance.Trigger_Medium ();
 		Inventory_Manager.instance.CoinUpdate (1f);
 		Coin_Earn_Manager.instance.amount += 1f;

@@ -616,10 +616,9 @@ public class Car_AI : MonoBehaviour
         local_Rotation = localTransform.localRotation.eulerAngles.z;
         // Maps Euler z (0 to 360) to -180 to 180, so 350 becomes -10 for tilt checks.
         local_Normalize_Rotation = (local_Rotation >= 180 && local_Rotation <= 360) ? (local_Rotation - 360) : local_Rotation;
-        var velArg =rb.velocity;
 		// Run speed goes negative when the car moves backward faster than 2 units per second, so
 		// the animation plays in reverse.
-		if(velArg.x > -2f)personAnim.SetRunSpeed(!isMultiplayerDown ? rb.velocity.magnitude : 0);
+		if(rb.velocity.x > -2f)personAnim.SetRunSpeed(!isMultiplayerDown ? rb.velocity.magnitude : 0);
         else personAnim.SetRunSpeed(!isMultiplayerDown ? -rb.velocity.magnitude : 0);
 		if(!isAI_GameStarted || isMultiplayerDown || _gameState != GAMESTATE.GAMEPLAY){
 			return;
@@ -747,7 +746,7 @@ public class Car_AI : MonoBehaviour
         levelDistance = CurrentDistance - lastLevelDistance;
         // The level target comes from the coin target; the percentage is clamped to 1 and triggers
         // finishing.
-        levelPercentage = (float)levelDistance/(float)Inventory_Manager.instance.nextLevelCoinTarget;
+        levelPercentage = levelDistance/Inventory_Manager.instance.nextLevelCoinTarget;
         levelPercentage = Mathf.Min(levelPercentage, 1);
         #endregion
         infoPlayer.player_Distance = levelDistance;

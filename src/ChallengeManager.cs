@@ -278,8 +278,7 @@ public class ChallengeManager : MonoBehaviour
             (XML_CONSTANTS.instance.VARIABLE.COIN_BASE * Mathf.Pow
                                 (XML_CONSTANTS.instance.VARIABLE.local_coin_factor, XML_CONSTANTS.instance.VARIABLE.COIN_POWER_FACTOR));
 
-        float totalCoins = 0f;
-        totalCoins = coinBase * 4;
+        float totalCoins = coinBase * 4;
 
         // Challenges counted across games pay double the single-game reward.
         if (challengetype == CHALLENGETYPE.TOTAL_FLIP || challengetype == CHALLENGETYPE.TOTAL_FLIP_SEQUENCE ||
@@ -646,7 +645,7 @@ public class ChallengeManager : MonoBehaviour
     {
         if (Custom_Advertisment.instance.isRewardVideoAvailable(true))
         {
-            Custom_Advertisment.instance.Show_Reward_Video((Custom_Advertisment.REWARD_TYPE.SKIP_CHALLENGE));
+            Custom_Advertisment.instance.Show_Reward_Video(Custom_Advertisment.REWARD_TYPE.SKIP_CHALLENGE);
             Custom_FB.instance.Log_Event("SkipChallenge_Reward_Video");
             Custom_AppFlyer.instance.Log_Event("RV_SkipChallenge", null);
             Custom_FireBase.instance.Log_Event("SkipChallenge_Reward_Video");

@@ -205,7 +205,7 @@ public class Characters_cls : MonoBehaviour
                 ch_Items[i].gameObject.SetActive(false);
             }
 
-            ch_Items[i].Unlock_Status = (ScS[i] == 1) ? true : false;
+            ch_Items[i].Unlock_Status = ScS[i] == 1;
         }
 
         // Placed indexes are taken again after the sort and after hiding items, so Scroll_Update

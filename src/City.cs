@@ -97,11 +97,9 @@ public class City : MonoBehaviour
 
     public void Place_City()
     {
-        var s = cityPartIndex;
-
         // Position is count * offSet + startX: offSet 50, startX 10, third call gives x = 110.
-        cityPart[s].transform.localPosition = new Vector3(curretnCityPartCount * offSet + startX, initialPos.y, initialPos.z);
-        cityPart[s].gameObject.SetActive(true);
+        cityPart[cityPartIndex].transform.localPosition = new Vector3(curretnCityPartCount * offSet + startX, initialPos.y, initialPos.z);
+        cityPart[cityPartIndex].gameObject.SetActive(true);
 
         curretnCityPartCount++;
         cityPartIndex++;

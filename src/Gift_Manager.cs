@@ -119,8 +119,6 @@ public class Gift_Manager : MonoBehaviour
 		{
 				string car = "🚗";
 				string petrol = "💨";
-				string police;
-				police = "🚓";
 				string gift = "🎁";
 				string notificationInsert = string.Empty;
 
@@ -134,7 +132,7 @@ public class Gift_Manager : MonoBehaviour
 						if (retention_gift [i].takenStatus == 1) {
 								continue;
 						} else {
-								notificationInsert = retention_gift [i].notificatonMessage + " " + car.ToString() + petrol.ToString() + gift.ToString();
+								notificationInsert = retention_gift [i].notificatonMessage + " " + car + petrol + gift;
 								double timeSinceInstalled = System.DateTime.Now.Subtract (appInstallTime).TotalSeconds;
 								// Seconds left until this gift unlocks, passed on in milliseconds.
 								// For example, a 24 hour gift checked 10 hours after install gives

@@ -27,11 +27,6 @@ public static class RDGlobal
 		return Format(value, "0.#");
 	}
 
-	public static string FormatNumber_Without_Decimal_Zero(int value)
-	{
-		return FormatNumber_Without_Decimal_Zero((float)value);
-	}
-
 	static string Format(float value, string decimals)
 	{
 		System.Globalization.CultureInfo c = System.Globalization.CultureInfo.InvariantCulture;

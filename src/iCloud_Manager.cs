@@ -47,20 +47,17 @@ public class iCloud_Manager : MonoBehaviour
     /// </summary>
     public int ReadCharacterKey(string keyname)
     {
-        int value=0;
-        return value;
+        return 0;
     }
 
     public float ReadKey_Float(string keyname)
     {
-        float value = 0;
-        return value;
+        return 0;
     }
 
     public int ReadKey_Integer(string keyname)
     {
-        int value = 0;
-        return value;
+        return 0;
     }
 
 
