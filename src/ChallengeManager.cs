@@ -586,18 +586,18 @@ public class ChallengeManager : MonoBehaviour
     {
         int index = (challengeIndex - 1) % Challenge_Editor.instance.challengeList.Count;
         int multiple = (challengeIndex - 1) / Challenge_Editor.instance.challengeList.Count;
-        Challenge tempch = Challenge_Editor.instance.challengeList[index];
-        cr_Flip = tempch.required_Filp != -1 ? tempch.required_Filp * (1 + multiple) : -1;
-        cr_TotalFlip = tempch.required_TotalFilp != -1 ? tempch.required_TotalFilp * (1 + multiple) : -1;
+        Challenge challenge = Challenge_Editor.instance.challengeList[index];
+        cr_Flip = challenge.required_Filp != -1 ? challenge.required_Filp * (1 + multiple) : -1;
+        cr_TotalFlip = challenge.required_TotalFilp != -1 ? challenge.required_TotalFilp * (1 + multiple) : -1;
         // Kept unscaled even after the list wraps.
-        cr_FlipSequence = tempch.required_FlipSequence;//dont multiple this as it is the flip combo sequence(sets double triple etc)
-        cr_FlipSequence_combo = tempch.required_FlipSequence_combo != -1 ? tempch.required_FlipSequence_combo * (1 + multiple) : -1;
-        cr_Total_FlipSequence_combo = tempch.required_Total_FlipSequence_combo != -1 ? tempch.required_Total_FlipSequence_combo * (1 + multiple) : -1;
-        cr_PerfectLand = tempch.required_PerfectLand != -1 ? tempch.required_PerfectLand * (1 + multiple) : -1;
-        cr_TotalPerfectLand = tempch.required_TotalPerfectLand != -1 ? tempch.required_TotalPerfectLand * (1 + multiple) : -1;
-        cr_Distance = tempch.required_Distance != -1 ? tempch.required_Distance * (1 + multiple) : -1;
-        cr_TotalDistance = tempch.required_TotalDistance != -1 ? tempch.required_TotalDistance * (1 + multiple) : -1;
-        cr_TotalCoin = tempch.required_Total_Coins != -1 ? tempch.required_Total_Coins * (1 + multiple) : -1;
+        cr_FlipSequence = challenge.required_FlipSequence;//dont multiple this as it is the flip combo sequence(sets double triple etc)
+        cr_FlipSequence_combo = challenge.required_FlipSequence_combo != -1 ? challenge.required_FlipSequence_combo * (1 + multiple) : -1;
+        cr_Total_FlipSequence_combo = challenge.required_Total_FlipSequence_combo != -1 ? challenge.required_Total_FlipSequence_combo * (1 + multiple) : -1;
+        cr_PerfectLand = challenge.required_PerfectLand != -1 ? challenge.required_PerfectLand * (1 + multiple) : -1;
+        cr_TotalPerfectLand = challenge.required_TotalPerfectLand != -1 ? challenge.required_TotalPerfectLand * (1 + multiple) : -1;
+        cr_Distance = challenge.required_Distance != -1 ? challenge.required_Distance * (1 + multiple) : -1;
+        cr_TotalDistance = challenge.required_TotalDistance != -1 ? challenge.required_TotalDistance * (1 + multiple) : -1;
+        cr_TotalCoin = challenge.required_Total_Coins != -1 ? challenge.required_Total_Coins * (1 + multiple) : -1;
         Get_ChallengeType();
     }
 

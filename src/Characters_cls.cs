@@ -111,10 +111,10 @@ public class Characters_cls : MonoBehaviour
     // Sets the characters index to shop grid index.
     public void UpdatePlacedIndex()
     {
-        Character_Item[] ips = shop_scrollView.GetComponentsInChildren<Character_Item>();
-        for (int i = 0; i < ips.Length; i++)
+        Character_Item[] placedItems = shop_scrollView.GetComponentsInChildren<Character_Item>();
+        for (int i = 0; i < placedItems.Length; i++)
         {
-            ips[i].PlacedIndex = i;
+            placedItems[i].PlacedIndex = i;
         }
     }
 

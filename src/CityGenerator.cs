@@ -79,21 +79,21 @@ public class CityGenerator : MonoBehaviour
     }
 
 
-    public void ChangeCity(bool isInitial, int desireThemeIndex)
+    public void ChangeCity(bool isInitial, int desiredCityIndex)
     {
 
 
 
         // An initial request for the city already shown changes nothing.
-        if (isInitial && desireThemeIndex == currentCityIndex)
+        if (isInitial && desiredCityIndex == currentCityIndex)
         {
             return; // nothing to do here!
         }
 
         // -1 keeps the current index, as used by Start and the editor button.
-        if (desireThemeIndex != -1)
+        if (desiredCityIndex != -1)
         {
-            currentCityIndex = desireThemeIndex;
+            currentCityIndex = desiredCityIndex;
         }
 
 
@@ -151,7 +151,7 @@ public class CityGenerator : MonoBehaviour
     }
 
     [Button("Change City", ButtonSizes.Medium)]
-    public void ChangeTheme_Editor()
+    public void ChangeCity_Editor()
     {
         ChangeCity(false, -1);
     }

@@ -137,15 +137,15 @@ public class Gift_Manager : MonoBehaviour
 								// Seconds left until this gift unlocks, passed on in milliseconds.
 								// For example, a 24 hour gift checked 10 hours after install gives
 								// 86400 - 36000 = 50400 s.
-								var unixTime = (long)((retention_gift [i].hours * 3600) - timeSinceInstalled);
+								var secondsToGift = (long)((retention_gift [i].hours * 3600) - timeSinceInstalled);
 								// A gift whose time has already passed gets no reminder, because
 								// the button already shows it.
-								if (unixTime < 0) {
+								if (secondsToGift < 0) {
 										continue;
 								}
 
 
-								LocalNotification.SendNotification (i, unixTime * 1000, "Flip Rush", notificationInsert, new Color32 (87, 227, 255, 255),
+								LocalNotification.SendNotification (i, secondsToGift * 1000, "Flip Rush", notificationInsert, new Color32 (87, 227, 255, 255),
 										true, true, true, string.Empty, null, "default");
 								
 						}

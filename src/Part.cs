@@ -41,7 +41,7 @@ public class Part : MonoBehaviour
     public Transform startTrigger;
 
     [Button("Place as First", ButtonSizes.Medium)]
-    void ChangeTheme_Editor()
+    void PlaceAsFirst_Editor()
     {
         pm.Editor_Place_Part(this);
     }
